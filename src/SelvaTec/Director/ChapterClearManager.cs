@@ -1,0 +1,22 @@
+using UnityEngine;
+using SelvaTec.Common;
+
+namespace SelvaTec.Director
+{
+    /// <summary>
+    /// Holds a car container reference; Show does nothing with the stage style yet.
+    /// </summary>
+    public class ChapterClearManager : MonoBehaviour
+    {
+        public GameObject CarContainer;
+
+        public ChapterClearManager()
+        {
+        }
+
+        public void Show(CommonData.STAGE_STYLE stageStyle)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace SelvaTec.MultiPlay.NetData
+{
+  using UnityEngine;
+  using UnityEngine.UI;
+  using SelvaTec.Common;
+
+
+
+  public class TargetPosition
+  {
+    public float Position;
+    
+    public TargetPosition()
+    {
+    }
+  }
+}
