@@ -166,7 +166,7 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
 
         int posIndex = -1;
 
-        for(var i = 0 , len = scrollPositions.Count; i < len; i++)
+        for(int i = 0 , len = scrollPositions.Count; i < len; i++)
         {
             Vector3 p = scrollPositions[i];
             Vector3 v = p;
@@ -188,7 +188,7 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
 
         int posIndex = -1;
 
-        for (var i = 0, len = scrollPositions.Count; i < len; i++)
+        for (int i = 0, len = scrollPositions.Count; i < len; i++)
         {
             Vector3 p = scrollPositions[i];
             Vector3 v = p;

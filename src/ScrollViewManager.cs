@@ -57,7 +57,7 @@ public class ScrollViewManager : MonoBehaviour {
 
 		    float xPos = 0;
 
-		    for(var i =0,len=itemPos.Length;i<len;i++)
+		    for(int i =0,len=itemPos.Length;i<len;i++)
 		    {
 
 			    GameObject co = contentView.transform.GetChild(i).gameObject;
@@ -105,7 +105,7 @@ public class ScrollViewManager : MonoBehaviour {
 			// Only items within 4 places of the target are shown, so far cars are never drawn.
 			int index = itemIndex-4;
 			int maxIndex = itemIndex+4;
-			for(var i =0,len=itemList.Length;i<len;i++) {
+			for(int i =0,len=itemList.Length;i<len;i++) {
 
 				SelvaTec.Shop.UI.ShopCarItem co = itemList[i];
 				if(i >= index && i <= maxIndex){

@@ -98,7 +98,7 @@ namespace SelvaTec.Component
             // same length and line up digit by digit.
             after = before - c;//다음 코인
             string fm = string.Empty;
-            for (var i = 0 , len = numbers.Length; i < len; i++)
+            for (int i = 0 , len = numbers.Length; i < len; i++)
             {
                 fm += "0";
             }
@@ -225,7 +225,7 @@ namespace SelvaTec.Component
         {
             Image img = GetComponent<Image>();
             img.color = new Color(1, 1, 1, 1);
-            for (var i = 0 , c = numbers.Length; i < c; i++)
+            for (int i = 0 , c = numbers.Length; i < c; i++)
             {
                 numbers[i].color = new Color(1, 1, 1, 1);
             }
@@ -253,7 +253,7 @@ namespace SelvaTec.Component
             {
                 a -= 0.3f;
                 img.color = new Color(1, 1, 1, a);
-                for(var i = 0, len = numbers.Length; i < len; i++)
+                for(int i = 0, len = numbers.Length; i < len; i++)
                 {
                     numbers[i].color = new Color(1, 1, 1, a);
                 }

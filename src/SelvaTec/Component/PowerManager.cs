@@ -32,7 +32,7 @@ namespace SelvaTec.Component
             string count3 = string.Format("{0:000}", count);
 
             int len = count3.Length;
-            for (var i = 0, l = NumList.Length; i < l; i++)
+            for (int i = 0, l = NumList.Length; i < l; i++)
             {
                 Image img = NumList[i];
                 bool b = false;

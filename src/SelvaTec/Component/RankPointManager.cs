@@ -16,13 +16,13 @@ namespace SelvaTec.Component
 
             int r = PlayerDataManager.Instance.RankPoint;
             string num = r.ToString();
-            for (var i = 0, len = (numbers.Length - num.Length); i < len; i++)
+            for (int i = 0, len = (numbers.Length - num.Length); i < len; i++)
             {
                 num = "0" + num;
             }
 
             // Assumes the value fits the slots; a longer number shows only its leading digits.
-            for (var i = 0, len = numbers.Length; i < len; i++)
+            for (int i = 0, len = numbers.Length; i < len; i++)
             {
                 Image img = numbers[i];
                 img.sprite = Resources.Load<Sprite>("Image/Number/stage_num_"+num[i]);

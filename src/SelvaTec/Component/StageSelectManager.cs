@@ -63,7 +63,7 @@ namespace SelvaTec.Component
             {
                 itemList = new MPLStageItem[contentView.transform.childCount];
 
-                for (var i = 0, len = contentView.transform.childCount; i < len; i++)
+                for (int i = 0, len = contentView.transform.childCount; i < len; i++)
                 {
                     GameObject co = contentView.transform.GetChild(i).gameObject;
                     MPLStageItem si = co.GetComponent<MPLStageItem>();
@@ -96,7 +96,7 @@ namespace SelvaTec.Component
                
             }
 
-            for (var i = 0, len = itemList.Length; i < len; i++)
+            for (int i = 0, len = itemList.Length; i < len; i++)
             {
                 MPLStageItem si = itemList[i];
                 si.SetChecked(check);
@@ -124,7 +124,7 @@ namespace SelvaTec.Component
             get
             {
                 int c = 0;
-                for (var i = 0, len = itemList.Length; i < len; i++)
+                for (int i = 0, len = itemList.Length; i < len; i++)
                 {
                     MPLStageItem si = itemList[i];
                     if (si.IsSelected)
@@ -146,7 +146,7 @@ namespace SelvaTec.Component
             EffectSoundManager.Instance.PlayPopupSound();
 
             //체크 해제
-            for (var i = 0, len = itemList.Length; i < len; i++)
+            for (int i = 0, len = itemList.Length; i < len; i++)
             {
                 MPLStageItem si = itemList[i];
                 si.Init();
@@ -175,7 +175,7 @@ namespace SelvaTec.Component
         private void StartBtn_OnClickEvent()
         {
             List<string> list = new List<string>();
-            for(var i = 0, len = itemList.Length; i < len; i++)
+            for(int i = 0, len = itemList.Length; i < len; i++)
             {
                 MPLStageItem si = itemList[i];
                 if (si.IsSelected)

@@ -10,8 +10,6 @@ using SelvaTec.Game;
 using SelvaTec.Game.UI;
 using SelvaTec.Player;
 using SelvaTec.Stage;
-using SelvaTec.Account;
-using SelvaTec.Chart.Stage;
 
 namespace SelvaTec.Director
 {
@@ -359,7 +357,7 @@ namespace SelvaTec.Director
             string carPath = string.Empty;
 
             // A TestCar other than NO overrides the player's chosen car.
-            if (CommonState.TestCar != CommonData.CAR_KIND.NO)
+            if (CommonState.TestCar != CommonData.CAR_MODEL.None)
             {
                 carPath = string.Format("Car/{0}", CommonState.TestCar);
             }

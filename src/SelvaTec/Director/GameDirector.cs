@@ -266,7 +266,7 @@ namespace SelvaTec.Director {
 
         protected override void Init() {
             string sceneName = SceneManager.GetActiveScene().name;
-            Stage playStage = CommonStage.Instance.GetSingleStageByName(sceneName);
+            SelvaTec.Common.Data.Stage playStage = CommonStage.Instance.GetSingleStageByName(sceneName);
             if (playStage != null) {
                 // The last played stage is recorded only when the scene name matches a known
                 // stage.
@@ -348,7 +348,7 @@ namespace SelvaTec.Director {
             } else {
                 currentStageName = SceneManager.GetActiveScene().name;
             }
-            Stage stage = CommonStage.Instance.GetNextSingleStageByName(currentStageName);
+            SelvaTec.Common.Data.Stage stage = CommonStage.Instance.GetNextSingleStageByName(currentStageName);
             if (stage != null) {
                 GoNextStage(stage);
             }
@@ -364,7 +364,7 @@ namespace SelvaTec.Director {
             LoadScene(CommonData.SCENE_TYPE.STAGE);
         }
         
-        private void GoNextStage(Stage s) {
+        private void GoNextStage(SelvaTec.Common.Data.Stage s) {
             CommonState.LoadStage = s;
             LoadScene(CommonState.LoadStage.Name, true);
         }
@@ -399,7 +399,7 @@ namespace SelvaTec.Director {
             DisplayPullBack(false);
             uiManager.InitTire();
 
-            ReStart();
+            ReStart(false);
             UpdateDistance(carManager.transform.localPosition);
             if (CommonState.RetryAdvertie()) {
                 StartCoroutine("showAdDelay");
@@ -539,7 +539,7 @@ namespace SelvaTec.Director {
                 }
             }
 
-            Stage currentStage = CommonState.LoadStage;
+            SelvaTec.Common.Data.Stage currentStage = CommonState.LoadStage;
 
 
             if (currentStage != null) {

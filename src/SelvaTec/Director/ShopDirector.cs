@@ -2,15 +2,8 @@ using UnityEngine;
 using SelvaTec.Component;
 using SelvaTec.Common;
 using SelvaTec.Player;
-using SelvaTec.Card;
-using SelvaTec.Event;
 using SelvaTec.Sound;
 using SelvaTec.Shop;
-using SelvaTec.Data;
-using SelvaTec.Ad;
-using SelvaTec.Network;
-using SelvaTec.Native;
-using SelvaTec.Ads;
 
 namespace SelvaTec.Director
 {

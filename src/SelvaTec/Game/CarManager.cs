@@ -1164,7 +1164,7 @@ namespace SelvaTec.Game
 			float sd = 0f;
 			// Water with no direction skids the car left or right with even odds. DIRECTION_ARROW
 			// always turns by +SlideDegree.
-			if(w == null || w.Direction == CommonData.DIRECTION.DIRECTION_NULL)
+			if(w == null || w.Direction == CommonData.DIRECTION.RANDOM)
 			{
 				int div = UnityEngine.Random.Range(0, 100);
 				sd = (div < 50) ? SlideDegree : -SlideDegree;

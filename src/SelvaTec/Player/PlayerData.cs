@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using SelvaTec.Common;
 using SelvaTec.Stage;
 using SelvaTec.Service;
-using SelvaTec.Vehicles;
 
 namespace SelvaTec.Player
 {

@@ -7,11 +7,7 @@ using SelvaTec.Player;
 using SelvaTec.Obstacle;
 using SelvaTec.Game;
 using SelvaTec.Shop.UI;
-using SelvaTec.Ads;
-using SelvaTec.Network;
 using SelvaTec.Sound;
-using SelvaTec.Ad;
-using SelvaTec.Data;
 using SelvaTec.Component;
 
 namespace SelvaTec.Shop

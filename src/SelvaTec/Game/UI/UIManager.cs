@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using SelvaTec.Common;
-using SelvaTec.Common.Sound;
 using SelvaTec.Component;
 using SelvaTec.Game.UI.Popup;
 using SelvaTec.MultiPlay.UI;

@@ -136,8 +136,6 @@ namespace SelvaTec.MultiPlay.UI {
                         }
 
                         break;
-                    case CommonData.Language.FRA:
-                        break;
                 }
 
                 CommonLanguage.Instance.SetText(this.RPResultTitleText, CommonLanguage.WORD.MULTI_RESULT_RP_ACCUMULATE_TITLE);

@@ -139,7 +139,7 @@ namespace SelvaTec.Shop.UI
 
             // An achievement not listed in the switch still opens the popup, with the previous car
             // sprite and NONE text.
-            if( a != CommonData.ACHIEVEMENT.ACHIEVEMENT_NONE)
+            if( a != CommonData.ACHIEVEMENT.NONE)
             {
                 if( car != null)
                 {

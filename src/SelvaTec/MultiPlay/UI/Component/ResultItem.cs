@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SelvaTec.Common.Component;
 using System;
 using SelvaTec.Common;
 using SelvaTec.MultiPlay.GameData;

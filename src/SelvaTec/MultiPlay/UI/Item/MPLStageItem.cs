@@ -48,7 +48,7 @@ namespace SelvaTec.MultiPlay.UI.Item {
 			// Movement stages keep the defaults above; only distance stages switch to the second
 			// sprite set.
 			switch(this.stageType) {
-			case CommonData.STAGE_TYPE.MOVEMENT: 
+			case CommonData.STAGE_TYPE.TARGET: 
 				break;
 			case CommonData.STAGE_TYPE.DISTANCE: 
 				bPath = "Image/Back/popbar_2";
