@@ -64,6 +64,7 @@ namespace Player
             Directory.CreateDirectory(Settings.DataFolder);
             Social.UserName = Settings.User;
             Host.SceneBuilder = Scenes.Build;
+            Host.HasScene = Scenes.Has;
             Host.PrefabBuilder = Prefabs.Build;
             Host.Reset();
             Host.LoadScene(FirstScene);
@@ -80,9 +81,13 @@ namespace Player
             }
         }
 
-        /// <summary>PlayerPrefs are written when the player quits, as Unity does.</summary>
+        /// <summary>
+        /// Quitting sends the app to the background first, as a phone does (OnApplicationPause),
+        /// then PlayerPrefs are written, as Unity does.
+        /// </summary>
         public void Quit()
         {
+            Host.ApplicationPause(true);
             PlayerPrefs.Save();
         }
 

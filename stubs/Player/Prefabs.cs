@@ -2,18 +2,36 @@
 // the prefab at a Resources path. Paths it does not hold are art, and Resources gives a blank
 // placeholder for them.
 using UnityEngine;
+using SelvaTec.Common;
+using SelvaTec.Component;
 
 namespace Player
 {
-    public static class Prefabs
+    public static partial class Prefabs
     {
         public static GameObject Build(string path)
         {
             switch (path)
             {
+                case "Common/AlertView":
+                    return alertView();
+                case "Common/Loader":
+                    return Wiring.Prefab("Loader", typeof(RectTransform), typeof(LoaderManager));
+                case "Common/EffectSoundPool":
+                    return Wiring.Prefab("EffectSoundPool", typeof(EffectSoundManager));
                 default:
                     return null;
             }
+        }
+
+        private static GameObject alertView()
+        {
+            GameObject go = Wiring.Prefab("AlertView", typeof(RectTransform), typeof(AlertManager));
+            AlertManager a = go.GetComponent<AlertManager>();
+            Wiring.Under(a.BaseView, a.TitleText, a.MessageText, a.OkBtn, a.CancelBtn, a.ProgressView);
+            Wiring.Under(a.OkBtn.gameObject, a.OkText);
+            Wiring.Under(a.CancelBtn.gameObject, a.CancelText);
+            return go;
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for what the Unity editor's scenes and prefabs hold (not a Unity API): as the scenes and
 // prefabs are not written, each serialized field of a component type, GameObject, art asset or an
 // array of them that is still null gets a new child object named after the field, carrying that
-// component, to a small depth. Numbers and strings keep their C# defaults.
+// component, to a small depth; a list starts empty. Numbers and strings keep their C# defaults.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -11,25 +11,40 @@ namespace Player
 {
     public static class Wiring
     {
-        public const int MaxDepth = 3;
+        public const int MaxDepth = 4;
         public const int ArrayLength = 10;
 
         private static readonly List<GameObject> roots = new List<GameObject>();
+
+        /// <summary>
+        /// Components that a wired object of a type carries besides it, as its prefab would: the
+        /// ones its code looks up on its own object.
+        /// </summary>
+        public static readonly Dictionary<Type, Type[]> Companions = new Dictionary<Type, Type[]>
+        {
+            { typeof(BoxAniManager), new Type[] { typeof(Animator) } },
+            { typeof(SelvaTec.Component.GoldManager), new Type[] { typeof(UnityEngine.UI.Image) } },
+            { typeof(SelvaTec.Component.RoadScroller), new Type[] { typeof(SpriteRenderer) } },
+            { typeof(SelvaTec.Game.CarManager), new Type[] { typeof(Rigidbody) } },
+            { typeof(SelvaTec.Game.UI.Popup.MiniBoxButton), new Type[] { typeof(RectTransform) } },
+            { typeof(SelvaTec.MultiPlay.UI.StageTitleManager), new Type[] { typeof(UnityEngine.UI.Image) } },
+            { typeof(SelvaTec.Shop.UI.ShopLightCoverManager), new Type[] { typeof(Animator), typeof(UnityEngine.UI.Image) } },
+            { typeof(SelvaTec.Stage.UI.StageItem), new Type[] { typeof(UnityEngine.UI.Image) } },
+        };
 
         /// <summary>Array lengths other than ArrayLength, by "Type.field".</summary>
         public static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int>();
 
         /// <summary>
-        /// A new scene root, kept inactive until Activate so that every field is wired before Awake.
+        /// A new scene root, kept inactive until Activate: the scene sets what it wires itself,
+        /// then Fill wires the rest, all before any Awake.
         /// </summary>
         public static GameObject Root(string name, params Type[] components)
         {
-            GameObject go = NewObject(name, components, null);
+            GameObject go = new GameObject(name);
             go.SetActive(false);
             roots.Add(go);
-            foreach (Type t in components)
-                Fill(go.GetComponent(t), 0);
-            return go;
+            return addComponents(go, components);
         }
 
         public static void Activate()
@@ -44,9 +59,26 @@ namespace Player
         public static GameObject Prefab(string name, params Type[] components)
         {
             GameObject go = NewObject(name, components, null);
-            foreach (Type t in components)
-                Fill(go.GetComponent(t), 0);
+            Fill(go);
             return go;
+        }
+
+        /// <summary>Fills the null serialized fields of every component of the object.</summary>
+        public static GameObject Fill(GameObject go)
+        {
+            foreach (UnityEngine.Component c in go.GetComponents<UnityEngine.Component>())
+                Fill(c, 0);
+            return go;
+        }
+
+        /// <summary>Moves wired objects under a panel, as the editor's hierarchy would hold them.</summary>
+        public static void Under(GameObject parent, params UnityEngine.Object[] items)
+        {
+            foreach (UnityEngine.Object o in items)
+            {
+                Transform t = o is GameObject ? ((GameObject)o).transform : ((UnityEngine.Component)o).transform;
+                t.SetParent(parent.transform, false);
+            }
         }
 
         public static bool IsUI(Type t)
@@ -62,11 +94,20 @@ namespace Player
             GameObject go = new GameObject(name);
             if (rect)
                 go.AddComponent<RectTransform>();
-            foreach (Type t in components)
-                if (!typeof(Transform).IsAssignableFrom(t))
-                    go.AddComponent(t);
             if (parent != null)
                 go.transform.SetParent(parent, false);
+            return addComponents(go, components);
+        }
+
+        private static GameObject addComponents(GameObject go, Type[] components)
+        {
+            foreach (Type t in components)
+            {
+                Type[] companions;
+                if (Companions.TryGetValue(t, out companions))
+                    addComponents(go, companions);
+                go.AddComponent(t);
+            }
             return go;
         }
 
@@ -97,6 +138,10 @@ namespace Player
                     else if (wired(ft))
                     {
                         f.SetValue(c, make(c, ft, f.Name, depth));
+                    }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        f.SetValue(c, Activator.CreateInstance(ft));
                     }
                 }
             }

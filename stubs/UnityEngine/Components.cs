@@ -86,6 +86,7 @@ namespace UnityEngine
         public void Play() { playing = true; }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
+        public void UnPause() { playing = true; }
     }
 
     public class Texture2D : Object
@@ -104,9 +105,17 @@ namespace UnityEngine
         }
     }
 
+    public class Material : Object
+    {
+        internal Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+
+        public void SetTextureOffset(string name, Vector2 offset) { offsets[name] = offset; }
+    }
+
     public class Renderer : Component
     {
         internal bool enabledValue = true;
+        public Material sharedMaterial = new Material();
         public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
 
         public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
@@ -138,6 +147,11 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
+    }
+
+    public class SphereCollider : Collider
+    {
+        public float radius = 0.5f;
     }
 
     public class Collider2D : Behaviour
@@ -177,6 +191,31 @@ namespace UnityEngine.Events
         {
             foreach (UnityAction a in listeners.ToArray())
                 a();
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// The download: the stand-in reaches no network; only a local file (a path or a file:// URL)
+    /// loads, anything else ends with an error.
+    /// </summary>
+    public class WWW
+    {
+        public readonly string error;
+        public readonly Texture2D texture;
+
+        public WWW(string url)
+        {
+            string path = url != null && url.StartsWith("file://") ? url.Substring(7) : url;
+            if (!string.IsNullOrEmpty(path) && System.IO.File.Exists(path))
+            {
+                texture = new Texture2D();
+                texture.name = path;
+            }
+            else
+                error = "cannot load '" + url + "': the stand-in reaches no network";
         }
     }
 }

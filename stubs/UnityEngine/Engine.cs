@@ -193,6 +193,8 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object
         {
+            if (typeof(T) == typeof(TextAsset))
+                return (T)(Object)TextAsset.Read(path);
             if (typeof(T) == typeof(GameObject))
                 return (T)(Object)Host.Prefab(path);
             if (typeof(Component).IsAssignableFrom(typeof(T)))
@@ -214,6 +216,27 @@ namespace UnityEngine
                 art[key] = o;
             }
             return o;
+        }
+    }
+
+    /// <summary>A data file of the game under the Resources folder next to the program.</summary>
+    public class TextAsset : Object
+    {
+        public string text;
+
+        internal static TextAsset Read(string path)
+        {
+            string dir = Path.Combine(Host.ResourcesPath, Path.GetDirectoryName(path));
+            if (!Directory.Exists(dir))
+                return null;
+            foreach (string file in Directory.GetFiles(dir, Path.GetFileName(path) + ".*"))
+            {
+                TextAsset t = new TextAsset();
+                t.name = path;
+                t.text = File.ReadAllText(file);
+                return t;
+            }
+            return null;
         }
     }
 

@@ -15,11 +15,15 @@ namespace UnityEngine
         public static TextWriter Out = Console.Out;
         /// <summary>Exceptions thrown by game code, logged and survived as Unity does.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
-        /// <summary>Builds the root objects of the named scene; false when the table has no such scene.</summary>
-        public static Func<string, bool> SceneBuilder;
+        /// <summary>Builds the root objects of the named scene.</summary>
+        public static Action<string> SceneBuilder;
+        /// <summary>Whether the player's scene table holds the named scene.</summary>
+        public static Predicate<string> HasScene;
         /// <summary>Builds the prefab at a Resources path, or null when the table has none.</summary>
         public static Func<string, GameObject> PrefabBuilder;
         public static string DataPath = "playerdata";
+        /// <summary>The game's Resources folder: its data files, copied next to the program.</summary>
+        public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string ActiveScene = string.Empty;
         public static bool QuitRequested;
 
@@ -65,13 +69,17 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             pendingScene = null;
+            if (HasScene == null || !HasScene(name))
+            {
+                Error(new ArgumentException("Scene '" + name + "' couldn't be loaded because it is not in the player's scene table."));
+                return;
+            }
             foreach (GameObject go in objects.ToArray())
                 if (go.transform.parentTransform == null && !go.root().keepOnLoad)
                     destroyNow(go);
             ActiveScene = name;
             Print("[scene] " + name);
-            if (SceneBuilder == null || !SceneBuilder(name))
-                Error(new ArgumentException("Scene '" + name + "' couldn't be loaded because it is not in the player's scene table."));
+            SceneBuilder(name);
         }
 
         internal static void RequestScene(string name)

@@ -124,6 +124,7 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return transformValue; } }
+        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfValue; } }
 
         public bool activeInHierarchy
@@ -157,6 +158,9 @@ namespace UnityEngine
                 return toRect();
             if (typeof(Transform).IsAssignableFrom(type))
                 return transform;
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(r.required) == null)
+                    AddComponent(r.required);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
@@ -512,6 +516,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public RequireComponent(Type type) { }
+        internal readonly Type required;
+
+        public RequireComponent(Type type) { required = type; }
     }
 }

@@ -6,6 +6,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
@@ -21,6 +22,9 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
+        public float fillAmount = 1f;
+
+        public void SetNativeSize() { }
     }
 
     public class Button : Behaviour, IPointerClickHandler

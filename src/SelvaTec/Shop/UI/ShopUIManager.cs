@@ -1,0 +1,4 @@
+namespace SelvaTec.Shop.UI
+{
+    public class ShopUIManager : UnityEngine.MonoBehaviour {}
+}
