@@ -19,8 +19,18 @@ namespace Player
                     return Wiring.Prefab("Loader", typeof(RectTransform), typeof(LoaderManager));
                 case "Common/EffectSoundPool":
                     return Wiring.Prefab("EffectSoundPool", typeof(EffectSoundManager));
+                case "GameController/GameControl":
+                    return gameControl();
+                case "GameController/PracticeGameControl":
+                    return controller("PracticeGameControl", typeof(SelvaTec.Director.PracticeDirector));
+                case "GameController/MultiGameControl":
+                    return controller("MultiGameControl", typeof(SelvaTec.Director.MultiPlayDirector));
+                case "SpineAni/Bump/BumpEffect":
+                    return Wiring.Prefab("BumpEffect", typeof(SkeletonAnimation));
+                case "Item/Coin":
+                    return Wiring.Prefab("Coin", typeof(SelvaTec.Obstacle.Coin), typeof(Animator), typeof(BoxCollider));
                 default:
-                    return null;
+                    return path.StartsWith("Car/Car") ? car(path.Substring(4)) : null;
             }
         }
 
