@@ -24,7 +24,7 @@ namespace Player
                 case "GameController/PracticeGameControl":
                     return controller("PracticeGameControl", typeof(SelvaTec.Director.PracticeDirector));
                 case "GameController/MultiGameControl":
-                    return controller("MultiGameControl", typeof(SelvaTec.Director.MultiPlayDirector));
+                    return multiGameControl();
                 case "SpineAni/Bump/BumpEffect":
                     return Wiring.Prefab("BumpEffect", typeof(SkeletonAnimation));
                 case "Item/Coin":

@@ -30,6 +30,7 @@ namespace Player
                 int n = i;
                 table["Stage" + n] = () => stage((CommonData.STAGE_STYLE)((n - 1) / 20), layoutOf(n));
             }
+            table["GameMultiPlay"] = () => stage(CommonData.STAGE_STYLE.DESK, Layout.Target);
             for (int i = 1; i <= MultiStageCount; i++)
             {
                 int n = i;

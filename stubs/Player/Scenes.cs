@@ -16,6 +16,9 @@ namespace Player
             { "GameIntro", intro },
             { "GameTitle", title },
             { "GameStage", stageSelect },
+            { "GameMain", main },
+            { "GameShop", shop },
+            { "GameMultiRobby", multiRobby },
         };
 
         private static Camera mainCamera;
@@ -52,6 +55,12 @@ namespace Player
         {
             Wiring.Fill(d.gameObject);
             d.countManager.gameObject.SetActive(false);
+        }
+
+        /// <summary>The main screen: the collection, which nothing in the game opens yet.</summary>
+        private static void main()
+        {
+            fill(director<CollectionDirector>(false));
         }
 
         private static void intro()
