@@ -40,6 +40,12 @@ namespace Player
             d.mainCam.orthographicSize = 9.6f;
             Wiring.Fill(go);
             d.countManager.gameObject.SetActive(false);
+            foreach (SelvaTec.Game.UI.GaugeManager g in Wiring.All<SelvaTec.Game.UI.GaugeManager>(go))
+            {
+                // The fuel gauge's empty position sets MAX_GAUGE: 400.
+                g.gauge.offsetMin = new Vector2(-20f, -400f);
+                g.gauge.offsetMax = new Vector2(20f, 0f);
+            }
             return go;
         }
 
@@ -79,7 +85,16 @@ namespace Player
             Wiring.Under(ui.skipBtn, ui.SkipText);
             Wiring.Under(ui.DistanceView, ui.distanceDisplay);
             d.ReviewManager.gameObject.SetActive(false);
+            box(d.boxManager);
             return go;
+        }
+
+        /// <summary>The prize box: the box itself is what a tap hits, by the name "box_ani".</summary>
+        public static void box(SelvaTec.Shop.BoxManager b)
+        {
+            b.boxView.name = "box_ani";
+            b.boxView.gameObject.AddComponent<BoxCollider>();
+            b.gameObject.SetActive(false);
         }
 
         private static GameObject car(string model)
@@ -87,8 +102,8 @@ namespace Player
             int n = int.Parse(model.Substring(3));
             if (n < 1 || n > CarCount)
                 return null;
-            GameObject go = new GameObject(model);
-            CarManager cm = go.AddComponent<CarManager>();
+            GameObject go = Wiring.NewObject(model, new Type[] { typeof(CarManager) }, null);
+            CarManager cm = go.GetComponent<CarManager>();
             cm.carType = CarManager.CAR_TYPE.SPINE;
             cm.CAR_NAME_KOR = "자동차 " + n;
             cm.CAR_NAME_ENG = "Car " + n;

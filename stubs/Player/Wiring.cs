@@ -81,6 +81,15 @@ namespace Player
             }
         }
 
+        /// <summary>Every component of type T on the object and below it.</summary>
+        public static List<T> All<T>(GameObject go) where T : UnityEngine.Component
+        {
+            List<T> found = new List<T>(go.GetComponents<T>());
+            foreach (Transform t in go.transform)
+                found.AddRange(All<T>(t.gameObject));
+            return found;
+        }
+
         public static bool IsUI(Type t)
         {
             return t == typeof(RectTransform) || (t.Namespace != null && t.Namespace.StartsWith("UnityEngine.UI"));

@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Loader;
 using System.Text;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -72,6 +73,7 @@ namespace Game.Tests
         public void Restart()
         {
             player.Quit();
+            Assert.Empty(Errors);
             context.Unload();
             start();
         }
@@ -115,11 +117,20 @@ namespace Game.Tests
             return game.GetType(typeName, true);
         }
 
+        /// <summary>The exceptions game code threw and the player logged, as Unity does.</summary>
+        public System.Collections.IList Errors
+        {
+            get { return (System.Collections.IList)Static("UnityEngine.Host", "Errors"); }
+        }
+
+        /// <summary>Quits the player; a game exception logged on the way fails the test.</summary>
         public void Dispose()
         {
             try
             {
                 player.Quit();
+                if (Errors.Count > 0)
+                    throw new InvalidOperationException("the game logged " + Errors.Count + " exception(s): " + Errors[0]);
             }
             finally
             {
