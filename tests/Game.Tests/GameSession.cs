@@ -87,6 +87,12 @@ namespace Game.Tests
             return f != null ? f.GetValue(null) : t.GetProperty(member, flags).GetValue(null);
         }
 
+        public void SetStatic(string typeName, string member, object value)
+        {
+            FieldInfo f = game.GetType(typeName, true).GetField(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            f.SetValue(null, value is string && f.FieldType.IsEnum ? Enum.Parse(f.FieldType, (string)value) : value);
+        }
+
         /// <summary>Calls a static method of the session's game or its stand-ins.</summary>
         public object Call(string typeName, string method, params object[] args)
         {

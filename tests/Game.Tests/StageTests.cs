@@ -187,11 +187,48 @@ namespace Game.Tests
 
                 s.Run("click RetryBtn");
                 WaitFor(s, "READY");
+                s.Run("wait 15");
+                Pull(s, 200);
+                s.Run("trigger Car1(Clone) HitArea");
+                WaitFor(s, "RESULT");
+                Assert.Contains("result_star2", (string)s.Component("starSpineAni", "SkeletonAnimation").AnimationName);
+
+                s.Run("click RetryBtn");
+                WaitFor(s, "READY");
                 s.Run("wait 41");
                 Assert.True(s.IsActive("timeoverAniManager"));
                 s.Run("send timeoverAniManager OnTimeoverComplete");
                 Assert.Equal("RETIRE", State(s));
                 Assert.True(s.IsActive("retirePopupManager"));
+            }
+        }
+
+        [Fact]
+        public void TheBestScoreZoneTheCarRestsInGivesTheStarsAndTheBestClearIsKept()
+        {
+            using (GameSession s = new GameSession())
+            {
+                ToStage(s, "Stage1");
+                string[][] runs = new string[][]
+                {
+                    new string[] { "Score20" },
+                    new string[] { "Score100", "Score60" },
+                    new string[] { "Score80" },
+                };
+                int[] levels = new int[] { 1, 3, 3 };
+                for (int i = 0; i < runs.Length; i++)
+                {
+                    Pull(s, 200);
+                    foreach (string zone in runs[i])
+                        s.Run("trigger Car1(Clone) " + zone);
+                    WaitFor(s, "RESULT");
+                    Assert.Equal(levels[i], (int)Stage(s, "Stage1").ClearLevel);
+                    // The retry takes the car back to the start line, out of the zones.
+                    foreach (string zone in runs[i])
+                        s.Run("trigger Car1(Clone) " + zone + " exit");
+                    s.Run("wait 1", "click RetryBtn");
+                    WaitFor(s, "READY");
+                }
             }
         }
     }
