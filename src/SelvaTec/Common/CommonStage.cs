@@ -297,46 +297,57 @@ namespace SelvaTec.Common
 		{
 			clearChapter(0, 3, true, false);
 		}
+
 		public void Star1ClearDesk()
 		{
 			clearChapter(0, 1, false, false);
 		}
+
 		public void ClearDesk()
 		{
 			clearChapter(0, 3, false, true);
 		}
+
 		public void AllClearTable()
 		{
 			clearChapter(1, 3, true, false);
 		}
+
 		public void Star1ClearTable()
 		{
 			clearChapter(1, 1, false, false);
 		}
+
 		public void ClearTable()
 		{
 			clearChapter(1, 3, false, true);
 		}
+
 		public void AllClearGround()
 		{
 			clearChapter(2, 3, true, false);
 		}
+
 		public void Star1ClearGround()
 		{
 			clearChapter(2, 1, false, false);
 		}
+
 		public void ClearGround()
 		{
 			clearChapter(2, 3, false, true);
 		}
+
 		public void AllClearBeach()
 		{
 			clearChapter(3, 3, true, false);
 		}
+
 		public void Star1ClearBeach()
 		{
 			clearChapter(3, 1, false, false);
 		}
+
 		public void ClearBeach()
 		{
 			clearChapter(3, 3, false, true);
