@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float fixedDeltaTime = FrameTime;
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
@@ -29,7 +28,6 @@ namespace UnityEngine
         {
             time = 0f;
             deltaTime = 0f;
-            unscaledTime = 0f;
             fixedDeltaTime = FrameTime;
             timeScale = 1f;
             frameCount = 0;
@@ -40,7 +38,6 @@ namespace UnityEngine
             frameCount++;
             deltaTime = FrameTime * timeScale;
             time += deltaTime;
-            unscaledTime += FrameTime;
         }
     }
 
@@ -123,7 +120,7 @@ namespace UnityEngine
 
     public enum ThreadPriority
     {
-        Low, BelowNormal, Normal, High
+        Low
     }
 
     public static class Application
@@ -271,9 +268,6 @@ namespace UnityEngine
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static void SetInt(string key, int value) { values[key] = value.ToString(CultureInfo.InvariantCulture); }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
-        public static void DeleteAll() { values.Clear(); }
 
         public static void Save()
         {

@@ -125,15 +125,13 @@ namespace UnityEngine
                 fixedTime -= Time.fixedDeltaTime;
                 foreach (MonoBehaviour mb in live(true))
                     call(mb, "FixedUpdate");
-                stepCoroutines(typeof(WaitForFixedUpdate));
             }
             runStarts();
             foreach (MonoBehaviour mb in live(true))
                 call(mb, "Update");
-            stepCoroutines(null);
+            stepCoroutines();
             foreach (MonoBehaviour mb in live(true))
                 call(mb, "LateUpdate");
-            stepCoroutines(typeof(WaitForEndOfFrame));
             Input.EndFrame();
             foreach (Object o in pendingDestroy.ToArray())
                 destroyNow(o);
@@ -395,8 +393,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Resumes the coroutines whose wait ends in this phase (null: after Update).</summary>
-        private static void stepCoroutines(Type phase)
+        /// <summary>Resumes the coroutines whose wait is over, after Update as in Unity.</summary>
+        private static void stepCoroutines()
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
@@ -408,11 +406,7 @@ namespace UnityEngine
                         continue;
                     object w = c.waitFor;
                     bool ready;
-                    if (w is WaitForFixedUpdate || w is WaitForEndOfFrame)
-                        ready = w.GetType() == phase;
-                    else if (phase != null)
-                        ready = false;
-                    else if (w is Coroutine)
+                    if (w is Coroutine)
                         ready = ((Coroutine)w).done;
                     else if (w is WaitForSeconds)
                         ready = Time.time >= c.resumeTime - 1e-5f;
