@@ -87,6 +87,7 @@ namespace Player
             Wiring.Under(cloud.LoadBtn.gameObject, ui.CloudLoadBtnText);
             Wiring.Under(cloud.CloseBtn.gameObject, ui.CloudCloseBtnText);
             cloud.gameObject.SetActive(false);
+            ui.CheatView.AddComponent<CheatManager>();
             ui.CheatView.SetActive(false);
             ui.WebViewCover.SetActive(false);
         }
@@ -133,6 +134,7 @@ namespace Player
             beachLock.StageIndex = 60;
             beachLock.UnlockStarCount = 120;
             Wiring.Fill(beachLock.gameObject);
+            Wiring.Under(beachLock.LockView, beachLock.CurrentStarText, beachLock.TotalStarText, beachLock.UnlockInfoText);
             Wiring.Fill(ui.gameObject);
             fill(d);
         }

@@ -125,6 +125,7 @@ namespace SelvaTec.Title.UI
             moreManager.OnBlogEvent     += MoreManager_OnBlogEvent;
 
             CloudBtn.OnClickEvent       += CloudBtn_OnClickEvent;
+            CheatBtn.OnClickEvent       += CheatBtn_OnClickEvent;
 
             setLanguageView();
         }
