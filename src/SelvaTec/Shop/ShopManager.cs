@@ -369,13 +369,18 @@ namespace SelvaTec.Shop
 		}
 		
 		/// <summary>
-		/// Coin purchase of the selected car. Any coin deduction or balance check happens inside
-		/// SetPurchase, because none is done here.
+		/// Coin purchase of the selected car: its CommonCarManager price is paid through the gold
+		/// view, and a short balance is refused with a message, as the box button does.
 		/// </summary>
 		private void purchase(bool isConfirm){
 			if(isConfirm){
-				PlayerDataManager.Instance.SetPurchase(selectedItem.CarName, CommonData.PurchaseType.GOLD);
-				setUnlock(selectedItem.CarName);
+				if(uiManager.PayCoin(CommonCarManager.Instance.CoinPrice(selectedItem.CarName))){
+					PlayerDataManager.Instance.SetPurchase(selectedItem.CarName, CommonData.PurchaseType.GOLD);
+					setUnlock(selectedItem.CarName);
+					setBuyBoxActive();
+				}else{
+					AlertManager.Instance.Message(CommonLanguage.Instance.Message(CommonLanguage.WORD.ALERT_TITLE_CONFIRM), CommonLanguage.Instance.Message (CommonLanguage.WORD.SHOP_NOT_ENOUGH_GOLD), null);
+				}
 			}
 		}
 		

@@ -343,11 +343,12 @@ namespace SelvaTec.Shop.UI
         }
 
         /// <summary>
-        /// Charges c coins with the counting-down display.
+        /// Charges c coins with the counting-down display; false, and nothing charged, when the
+        /// balance is short.
         /// </summary>
-        public void PayCoin(int c)
+        public bool PayCoin(int c)
         {
-            goldManager.PayCoin(c, 100);
+            return goldManager.PayCoin(c, 100);
         }
 
         /// <summary>
