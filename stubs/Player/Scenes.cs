@@ -119,6 +119,7 @@ namespace Player
                     item.RewardCar = i == 19;
                     Wiring.Fill(item.gameObject);
                     item.starObj.AddComponent<UnityEngine.UI.Image>();
+                    item.PerfectObj.SetActive(false);
                     foreach (GameObject n in item.numbers)
                         n.AddComponent<UnityEngine.UI.Image>();
                 }

@@ -32,7 +32,7 @@ namespace Game.Tests
                 Assert.True(s.IsActive("Page1") && s.IsActive("Dot1") && s.IsActive("RightArrow"));
                 Assert.False(s.IsActive("LeftArrow") || s.IsActive("Page2"));
                 Assert.True(s.IsActive("Stage1/numbers0"));
-                Assert.False(s.IsActive("Stage2/numbers0") || s.IsActive("Stage2/starObj"));
+                Assert.False(s.IsActive("Stage2/numbers0") || s.IsActive("Stage2/starObj") || s.IsActive("Stage2/PerfectObj"));
                 Assert.True(s.IsActive("Stage20/carObj"));
 
                 s.Run("send uiManager OnRightPage", "send Page1 OnHideComplete");
@@ -81,6 +81,9 @@ namespace Game.Tests
                 Cheat(s, "OnDeskFullClear", "OnTableFullClear");
                 s.Run("click singleBtn", "wait 2");
                 Assert.True(s.IsActive("Page4"));
+                Assert.True(s.Find("Stage1/PerfectObj").activeSelf);
+                Assert.Equal("Image/Stage/stage_star_3", (string)s.Component("Stage1/starObj", "UnityEngine.UI.Image").sprite.name);
+                Assert.False(s.Find("Stage41/PerfectObj").activeSelf);
                 Assert.False(s.IsActive("BeachLock/LockView"));
                 Assert.Contains("[scene] Stage61", s.Run("click Stage61", "wait 2"));
                 Assert.DoesNotContain("[error]", s.Output);
