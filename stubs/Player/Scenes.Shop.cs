@@ -15,7 +15,8 @@ namespace Player
         /// The shop: one gold view that the shop screen and the gold drive share; the car list as
         /// 58 items 2.2 apart under scrollManager/Contents, each a drag target tagged ScrollContent;
         /// the box button (BoxBtn) and the box (box_ani) as the colliders ShopManager's taps look
-        /// for; the UI labels inside the buttons and views that show them.
+        /// for; the UI labels inside the buttons and views that show them; the achievement popup's
+        /// 12 car pictures; the gold drive's ad, 5 minutes apart, without the lobby's message view.
         /// </summary>
         private static void shop()
         {
