@@ -164,5 +164,28 @@ namespace Game.Tests
                 Assert.Equal(2, (int)playerData(s).PlayCount);
             }
         }
+
+        [Fact]
+        public void TheMenuLeadsToTheStageSelectTheShopAndTheLobby()
+        {
+            using (GameSession s = new GameSession())
+            {
+                ToTitle(s);
+                string[][] trips = new string[][]
+                {
+                    new string[] { "singleBtn", "GameStage" },
+                    new string[] { "shopBtn", "GameShop" },
+                };
+                foreach (string[] trip in trips)
+                {
+                    s.Run("click " + trip[0], "wait 2");
+                    Assert.Equal(trip[1], (string)s.Static("UnityEngine.Host", "ActiveScene"));
+                    s.Run("key Escape", "wait 2");
+                    Assert.Equal("GameTitle", (string)s.Static("UnityEngine.Host", "ActiveScene"));
+                }
+                s.Run("click startBtn", "wait 2");
+                Assert.Equal("GameMultiRobby", (string)s.Static("UnityEngine.Host", "ActiveScene"));
+            }
+        }
     }
 }
