@@ -63,6 +63,12 @@ namespace Player
             Host.DataPath = Settings.DataFolder;
             Directory.CreateDirectory(Settings.DataFolder);
             Social.UserName = Settings.User;
+            PlayGames.Room.Port = Settings.Port;
+            // Unity seeds Random per run, so two devices draw apart; here each user draws its own, the same each run.
+            int seed = 0;
+            foreach (char c in Settings.User)
+                seed = seed * 31 + c;
+            UnityEngine.Random.InitState(seed);
             Host.SceneBuilder = Scenes.Build;
             Host.HasScene = Scenes.Has;
             Host.PrefabBuilder = Prefabs.Build;
