@@ -41,6 +41,8 @@ namespace Game.Tests
                 string path = Path.Combine(dir, name.Name + ".dll");
                 return File.Exists(path) ? c.LoadFromAssemblyPath(path) : null;
             };
+            // The message formatter caches the types it reads, so each session reads with its own copy.
+            context.LoadFromAssemblyPath(Path.Combine(dir, "System.Runtime.Serialization.Formatters.dll"));
             Assembly playerAssembly = context.LoadFromAssemblyPath(Path.Combine(dir, "Player.dll"));
             game = context.LoadFromAssemblyPath(Path.Combine(dir, "Game.dll"));
             dynamic settings = Activator.CreateInstance(playerAssembly.GetType("Player.Settings"));
