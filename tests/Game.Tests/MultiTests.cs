@@ -182,7 +182,7 @@ namespace Game.Tests
                 a.Restart();
                 Assert.Equal(30, (int)Data(a).RankPoint);
                 Assert.Equal(100, (int)Data(a).Coin);
-                Assert.DoesNotContain("[error]", b.Output);
+                Assert.DoesNotContain("[error]", a.Output + b.Output);
             }
             finally
             {
