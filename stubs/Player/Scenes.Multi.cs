@@ -52,6 +52,8 @@ namespace Player
             ui.waitManager.gameObject.SetActive(false);
             ui.WebBackView.SetActive(false);
             d.ReviewManager.gameObject.SetActive(false);
+            // The lobby's gold drive never runs here: it starts hidden.
+            d.goldDriveManager.gameObject.SetActive(false);
 
             Transform content = ui.stageManager.contentView.transform;
             for (int i = 0; i < MultiStageCount; i++)

@@ -23,6 +23,13 @@ namespace Player
             TimeAttack,
         }
 
+        /// <summary>The multiplayer tracks' looks, as the stage table names them.</summary>
+        private static readonly CommonData.STAGE_STYLE[] multiStyles = new CommonData.STAGE_STYLE[]
+        {
+            CommonData.STAGE_STYLE.DESK, CommonData.STAGE_STYLE.KITCHEN, CommonData.STAGE_STYLE.GROUND,
+            CommonData.STAGE_STYLE.BEACH, CommonData.STAGE_STYLE.DESK, CommonData.STAGE_STYLE.GROUND,
+        };
+
         static Scenes()
         {
             for (int i = 1; i <= SingleStageCount; i++)
@@ -34,7 +41,7 @@ namespace Player
             for (int i = 1; i <= MultiStageCount; i++)
             {
                 int n = i;
-                table["MultiStage" + n] = () => stage((CommonData.STAGE_STYLE)((n - 1) % 4), n > 4 ? Layout.Distance : Layout.Target);
+                table["MultiStage" + n] = () => stage(multiStyles[n - 1], n > 4 ? Layout.Distance : Layout.Target);
             }
         }
 

@@ -281,12 +281,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Seeded alike on every start, so a run can be repeated.
+    /// Seeded by the player on every start, so a run can be repeated.
     /// </summary>
     public static class Random
     {
         internal static System.Random rng = new System.Random(1);
 
+        public static void InitState(int seed) { rng = new System.Random(seed); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
         public static float value { get { return (float)rng.NextDouble(); } }

@@ -348,10 +348,6 @@ namespace SelvaTec.Shop
 
         void runCarProc()
         {
-            // The lobby drives its car out without a drive having built the coins.
-            if (coinPool == null)
-                return;
-
             float speed = 0;
             // Coins fall 10 units per second while boosted and 5 otherwise; for example at 60 fps
             // that is about 0.167 or 0.083 per frame.
