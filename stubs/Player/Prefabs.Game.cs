@@ -38,8 +38,7 @@ namespace Player
             cam.transform.position = new Vector3(0f, 0f, -10f);
             d.mainCam = cam.GetComponent<Camera>();
             d.mainCam.orthographicSize = 9.6f;
-            Wiring.Fill(go);
-            d.countManager.gameObject.SetActive(false);
+            Scenes.fill(d);
             foreach (SelvaTec.Game.UI.GaugeManager g in Wiring.All<SelvaTec.Game.UI.GaugeManager>(go))
             {
                 // The fuel gauge's empty position sets MAX_GAUGE: 400.

@@ -51,7 +51,7 @@ namespace Player
         }
 
         /// <summary>Wires the director's fields; the start countdown is hidden until it counts.</summary>
-        private static void fill(BaseDirector d)
+        internal static void fill(BaseDirector d)
         {
             Wiring.Fill(d.gameObject);
             d.countManager.gameObject.SetActive(false);
