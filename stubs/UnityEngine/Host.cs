@@ -528,7 +528,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Copies what Unity would serialize (public and [SerializeField] fields, and the stand-in's own
-        /// internal state), pointing references into the copied hierarchy at their copies.
+        /// internal state, of the types Unity serializes), pointing references into the copied hierarchy
+        /// at their copies. A field of any other type keeps the copy's own initial value.
         /// </summary>
         public static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
         {
@@ -540,11 +541,23 @@ namespace UnityEngine
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType))
                         continue;
-                    if (!(f.IsPublic || f.IsAssembly || f.IsDefined(typeof(SerializeField), false)))
+                    if (!(f.IsPublic || f.IsAssembly || f.IsDefined(typeof(SerializeField), false)) || !serialized(f.FieldType))
                         continue;
                     f.SetValue(to, remap(f.GetValue(from), map));
                 }
             }
+        }
+
+        /// <summary>Whether Unity serializes a field of this type.</summary>
+        private static bool serialized(Type t)
+        {
+            if (t.IsArray)
+                return t.GetArrayRank() == 1 && serialized(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                return serialized(t.GetGenericArguments()[0]);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                || (t.IsValueType && t.Namespace == typeof(Object).Namespace)
+                || (t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly);
         }
 
         private static object remap(object value, Dictionary<Object, Object> map)

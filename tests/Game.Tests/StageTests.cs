@@ -113,6 +113,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheNextStageIsClearedOnceWithoutErrors()
+        {
+            using (GameSession s = new GameSession())
+            {
+                ToStage(s, "Stage1");
+                for (int stage = 0; stage < 2; stage++)
+                {
+                    Pull(s, PerfectPull);
+                    s.Run("trigger Car1(Clone) Score100");
+                    WaitFor(s, "RESULT");
+                    s.Run("wait 1", "trigger Car1(Clone) Score100 exit", "click NextBtn");
+                    if (stage == 0)
+                        WaitFor(s, "READY");
+                }
+                Assert.DoesNotContain("[error]", s.Output);
+                Assert.Equal(1, (int)PlayerData(s).GetStageClearCount(0));
+                Assert.Equal(1, (int)PlayerData(s).GetStageClearCount(1));
+            }
+        }
+
+        [Fact]
         public void HazardsCoinsAndTheMagnetChangeTheRun()
         {
             using (GameSession s = new GameSession())
