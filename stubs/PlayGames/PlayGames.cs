@@ -1,6 +1,6 @@
 // Stand-in for the game platform's services (Google Play Games) other than its rooms: leaderboard
 // and achievement reports are printed; the saved-games cloud keeps each save as a named file in the
-// data folder, its save time the file's time. Answers and room events (Room.cs) reach the game on
+// signed-in user's folder of the cloud folder, its save time the file's time. Answers and room events (Room.cs) reach the game on
 // the main thread, on a later frame, as the real service's do.
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,10 @@ namespace PlayGames
 {
     public static class PlayGamesPlatform
     {
-        private static string cloudFolder { get { return Path.Combine(Application.persistentDataPath, "cloud"); } }
+        /// <summary>The cloud folder, from the player's settings: a folder per user name inside it.</summary>
+        public static string CloudPath = "playercloud";
+
+        private static string cloudFolder { get { return Path.Combine(CloudPath, Social.UserName); } }
 
         private static string cloudFile(string name)
         {

@@ -14,14 +14,16 @@ namespace Player
     {
         public string DataFolder = "playerdata";
         public string User = "player";
+        public string CloudFolder = "playercloud";
         public int Port = 7777;
 
-        /// <summary>Command-line options win over the environment: --data, --user, --port.</summary>
+        /// <summary>Command-line options win over the environment: --data, --user, --cloud, --port.</summary>
         public static Settings Read(string[] args)
         {
             Settings s = new Settings();
             s.DataFolder = Environment.GetEnvironmentVariable("PLAYER_DATA") ?? s.DataFolder;
             s.User = Environment.GetEnvironmentVariable("PLAYER_USER") ?? s.User;
+            s.CloudFolder = Environment.GetEnvironmentVariable("PLAYER_CLOUD") ?? s.CloudFolder;
             string port = Environment.GetEnvironmentVariable("PLAYER_PORT");
             if (port != null)
                 s.Port = int.Parse(port, CultureInfo.InvariantCulture);
@@ -34,6 +36,9 @@ namespace Player
                         break;
                     case "--user":
                         s.User = args[i + 1];
+                        break;
+                    case "--cloud":
+                        s.CloudFolder = args[i + 1];
                         break;
                     case "--port":
                         s.Port = int.Parse(args[i + 1], CultureInfo.InvariantCulture);
@@ -63,6 +68,7 @@ namespace Player
             Host.DataPath = Settings.DataFolder;
             Directory.CreateDirectory(Settings.DataFolder);
             Social.UserName = Settings.User;
+            PlayGames.PlayGamesPlatform.CloudPath = Settings.CloudFolder;
             PlayGames.Room.Port = Settings.Port;
             // Unity seeds Random per run, so two devices draw apart; here each user draws its own, the same each run.
             int seed = 0;

@@ -16,18 +16,22 @@ namespace Game.Tests
     {
         private readonly StringBuilder output = new StringBuilder();
         private readonly bool ownFolder;
+        private readonly bool ownCloud;
         private AssemblyLoadContext context;
         private Assembly game;
         private dynamic player;
 
         public readonly string DataFolder;
         public readonly string User;
+        public readonly string CloudFolder;
         public readonly int Port;
 
-        public GameSession(string dataFolder = null, string user = "tester", int port = 17700)
+        public GameSession(string dataFolder = null, string user = "tester", int port = 17700, string cloudFolder = null)
         {
             ownFolder = dataFolder == null;
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+            ownCloud = cloudFolder == null;
+            CloudFolder = cloudFolder ?? Path.Combine(Path.GetTempPath(), "gamecloud-" + Guid.NewGuid().ToString("N"));
             User = user;
             Port = port;
             start();
@@ -49,6 +53,7 @@ namespace Game.Tests
             dynamic settings = Activator.CreateInstance(playerAssembly.GetType("Player.Settings"));
             settings.DataFolder = DataFolder;
             settings.User = User;
+            settings.CloudFolder = CloudFolder;
             settings.Port = Port;
             player = Activator.CreateInstance(playerAssembly.GetType("Player.Player"), settings, (TextWriter)new SessionWriter(output));
             player.Start();
@@ -145,6 +150,8 @@ namespace Game.Tests
                 context.Unload();
                 if (ownFolder && Directory.Exists(DataFolder))
                     Directory.Delete(DataFolder, true);
+                if (ownCloud && Directory.Exists(CloudFolder))
+                    Directory.Delete(CloudFolder, true);
             }
         }
 

@@ -78,7 +78,7 @@ namespace Game.Tests
                 Assert.Contains("CloudSaveTimeText: 저장된 데이터가 없습니다", s.Run("click CloudBtn", "wait 0.1", "texts"));
                 s.Run("click SaveBtn", "wait 0.1");
                 Assert.Contains("MessageText: 게임 데이터를 저장했습니다.", s.Run("texts"));
-                Assert.True(File.Exists(Path.Combine(s.DataFolder, "cloud", "STOP_MINICARS_CLOUD_DATA.sav")));
+                Assert.True(File.Exists(Path.Combine(s.CloudFolder, s.User, "STOP_MINICARS_CLOUD_DATA.sav")));
                 Assert.DoesNotContain("저장된 데이터가 없습니다", s.Run("click OkBtn", "texts"));
 
                 s.Restart();
@@ -96,12 +96,10 @@ namespace Game.Tests
         public void FirstRunOnANewPhoneLoadsTheCloudSave()
         {
             using (GameSession a = new GameSession())
-            using (GameSession b = new GameSession())
+            using (GameSession b = new GameSession(user: a.User, cloudFolder: a.CloudFolder))
             {
                 ToTitle(a);
                 a.Run("click CloudBtn", "click SaveBtn", "wait 0.1");
-                Directory.CreateDirectory(Path.Combine(b.DataFolder, "cloud"));
-                File.Copy(Path.Combine(a.DataFolder, "cloud", "STOP_MINICARS_CLOUD_DATA.sav"), Path.Combine(b.DataFolder, "cloud", "STOP_MINICARS_CLOUD_DATA.sav"));
                 playerData(b).AddCoin(700);
 
                 Assert.Contains("[log] 읽기 완료..", ToTitle(b));
