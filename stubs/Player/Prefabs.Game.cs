@@ -31,6 +31,8 @@ namespace Player
 
         private static GameObject controller(string name, Type director)
         {
+            // The left and right steering buttons.
+            Wiring.ArrayLengths["ControllerManager.controller"] = 2;
             GameObject go = new GameObject(name);
             BaseDirector d = (BaseDirector)go.AddComponent(director);
             GameObject cam = Wiring.NewObject("Main Camera", new Type[] { typeof(Camera) }, go.transform);
@@ -85,6 +87,22 @@ namespace Player
             Wiring.Under(ui.DistanceView, ui.distanceDisplay);
             d.ReviewManager.gameObject.SetActive(false);
             box(d.boxManager);
+            return go;
+        }
+
+        /// <summary>The practice controller, its UI laid out as panels as the single-play one is.</summary>
+        private static GameObject practiceGameControl()
+        {
+            GameObject go = controller("PracticeGameControl", typeof(PracticeDirector));
+            SelvaTec.Practice.UI.PracticeUIManager ui = go.GetComponent<PracticeDirector>().uiManager;
+            Wiring.Under(ui.pauseManager.gameObject, ui.pauseTitleText);
+            Wiring.Under(ui.pauseManager.lobbyBtn.gameObject, ui.PauseLobbyText);
+            Wiring.Under(ui.pauseManager.continueBtn.gameObject, ui.PauseContinueText);
+            Wiring.Under(ui.completeManager.gameObject, ui.completeTitleText, ui.completeDistanceText);
+            Wiring.Under(ui.completeManager.lobbyBtn.gameObject, ui.CompleteLobbyText);
+            Wiring.Under(ui.completeManager.continueBtn.gameObject, ui.CompleteContinueText);
+            Wiring.Under(ui.gameView, ui.gaugeManager, ui.controllerManager, ui.distanceDisplay);
+            Wiring.Under(ui.skipBtn, ui.SkipText);
             return go;
         }
 

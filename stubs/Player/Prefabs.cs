@@ -9,7 +9,16 @@ namespace Player
 {
     public static partial class Prefabs
     {
+        /// <summary>The prefab with its button bindings.</summary>
         public static GameObject Build(string path)
+        {
+            GameObject go = build(path);
+            if (go != null)
+                Bindings.Apply(go.name, go);
+            return go;
+        }
+
+        private static GameObject build(string path)
         {
             switch (path)
             {
@@ -22,7 +31,7 @@ namespace Player
                 case "GameController/GameControl":
                     return gameControl();
                 case "GameController/PracticeGameControl":
-                    return controller("PracticeGameControl", typeof(SelvaTec.Director.PracticeDirector));
+                    return practiceGameControl();
                 case "GameController/MultiGameControl":
                     return multiGameControl();
                 case "SpineAni/Bump/BumpEffect":

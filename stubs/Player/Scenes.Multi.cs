@@ -38,6 +38,7 @@ namespace Player
             share(ref ui.SignMessageText, sign.MessageText);
             share(ref ui.SignInText, sign.SigninBtnText);
             share(ref ui.SignMainText, sign.MainBtnText);
+            share(ref ui.LeaderBoardBtn, menu.LeaderBoardBtn);
             Wiring.Under(sign.signinBtn.gameObject, sign.SigninBtnText);
             Wiring.Under(sign.mainBtn.gameObject, sign.MainBtnText);
             Wiring.Under(menu.gameObject, ui.titleText, ui.choiceText, ui.RankMatchTitleText, ui.RankPointText, ui.FriendMatchText,
@@ -67,8 +68,8 @@ namespace Player
             }
         }
 
-        /// <summary>Points a second field at the panel's own label, as one label the inspector sets twice.</summary>
-        private static void share(ref UnityEngine.UI.Text field, UnityEngine.UI.Text own)
+        /// <summary>Points a second field at the panel's own label or button, as one object the inspector sets twice.</summary>
+        private static void share<T>(ref T field, T own) where T : UnityEngine.Component
         {
             UnityEngine.Object.Destroy(field.gameObject);
             field = own;

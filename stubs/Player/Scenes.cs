@@ -38,6 +38,7 @@ namespace Player
             Wiring.Root("UIView", typeof(RectTransform), typeof(Canvas));
             Wiring.Root("UIFrontView", typeof(RectTransform), typeof(Canvas));
             build();
+            Bindings.Apply(name, Wiring.Roots);
             Wiring.Activate();
         }
 

@@ -47,6 +47,9 @@ namespace Player
             return addComponents(go, components);
         }
 
+        /// <summary>The scene roots not yet activated.</summary>
+        public static GameObject[] Roots { get { return roots.ToArray(); } }
+
         public static void Activate()
         {
             GameObject[] list = roots.ToArray();

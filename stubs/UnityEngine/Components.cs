@@ -175,10 +175,43 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
+    /// <summary>
+    /// The calls the inspector binds (serialized, so Instantiate points them at the copies) come
+    /// before the listeners added at run time.
+    /// </summary>
+    [Serializable]
     public abstract class UnityEventBase
     {
+        [Serializable]
+        private class PersistentCall
+        {
+            public Object target;
+            public string methodName;
+            public int argument;
+        }
+
+        [SerializeField]
+        private List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+        /// <summary>What the editor stores when a method of the target is bound, with its fixed argument if it takes one.</summary>
+        public void AddPersistentCall(Component target, string methodName, int argument = 0)
+        {
+            PersistentCall c = new PersistentCall();
+            c.target = target;
+            c.methodName = methodName;
+            c.argument = argument;
+            persistentCalls.Add(c);
+        }
+
+        protected void InvokePersistentCalls()
+        {
+            foreach (PersistentCall c in persistentCalls.ToArray())
+                if (c.target != null)
+                    Host.Call((Component)c.target, c.methodName, c.argument);
+        }
     }
 
+    [Serializable]
     public class UnityEvent : UnityEventBase
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
@@ -189,6 +222,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistentCalls();
             foreach (UnityAction a in listeners.ToArray())
                 a();
         }

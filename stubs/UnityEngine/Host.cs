@@ -531,15 +531,15 @@ namespace UnityEngine
         /// internal state, of the types Unity serializes), pointing references into the copied hierarchy
         /// at their copies. A field of any other type keeps the copy's own initial value.
         /// </summary>
-        public static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
+        public static void CopyFields(object from, object to, Dictionary<Object, Object> map)
         {
             if (from is Behaviour)
                 ((Behaviour)to).enabledValue = ((Behaviour)from).enabledValue;
-            for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType))
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType))
                         continue;
                     if (!(f.IsPublic || f.IsAssembly || f.IsDefined(typeof(SerializeField), false)) || !serialized(f.FieldType))
                         continue;
@@ -582,6 +582,13 @@ namespace UnityEngine
                 IList n = (IList)Activator.CreateInstance(value.GetType());
                 foreach (object item in list)
                     n.Add(remap(item, map));
+                return n;
+            }
+            if (value != null && value.GetType().IsClass && !(value is string) && serialized(value.GetType()))
+            {
+                // A [Serializable] class is copied by value, as Unity does.
+                object n = Activator.CreateInstance(value.GetType(), true);
+                CopyFields(value, n, map);
                 return n;
             }
             return value;

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UI and event system (UnityEngine.UI: Graphic, Text, Image, Button, ScrollRect;
-// UnityEngine.EventSystems: the pointer and drag handler interfaces and PointerEventData). State only:
-// the player's "texts" command reads Text, and its "click"/"down"/"up" commands call the handlers.
+// UnityEngine.EventSystems: the pointer and drag handler interfaces, PointerEventData, EventTrigger).
+// State only: the player's "texts" command reads Text, and its "click"/"down"/"up" commands call the
+// handlers.
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
@@ -29,6 +30,7 @@ namespace UnityEngine.UI
 
     public class Button : Behaviour, IPointerClickHandler
     {
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
@@ -60,6 +62,47 @@ namespace UnityEngine.EventSystems
 
     public interface IEventSystemHandler
     {
+    }
+
+    public enum EventTriggerType
+    {
+        PointerDown = 2,
+        PointerUp = 3,
+    }
+
+    /// <summary>The pointer entries the inspector sets: each entry's callback runs on its event.</summary>
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+    {
+        [System.Serializable]
+        public class TriggerEvent : UnityEvent
+        {
+        }
+
+        [System.Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerDown;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public System.Collections.Generic.List<Entry> triggers = new System.Collections.Generic.List<Entry>();
+
+        public void OnPointerDown(PointerEventData eventData)
+        {
+            execute(EventTriggerType.PointerDown);
+        }
+
+        public void OnPointerUp(PointerEventData eventData)
+        {
+            execute(EventTriggerType.PointerUp);
+        }
+
+        private void execute(EventTriggerType id)
+        {
+            foreach (Entry e in triggers)
+                if (e.eventID == id)
+                    e.callback.Invoke();
+        }
     }
 
     public interface IPointerDownHandler : IEventSystemHandler

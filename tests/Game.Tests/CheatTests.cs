@@ -16,41 +16,41 @@ namespace Game.Tests
                 s.Run("click CheatBtn");
                 Assert.True(s.IsActive("CheatView"));
 
-                s.Run("send CheatView OnAddCoin 1000", "send CheatView OnRemoveCoin 300");
-                Assert.Equal(700, (int)data.Coin);
-                s.Run("send CheatView OnInitCoin");
+                s.Run("click AddCoin", "click RemoveCoin");
+                Assert.Equal(9000, (int)data.Coin);
+                s.Run("click InitCoin");
                 Assert.Equal(0, (int)data.Coin);
 
-                s.Run("send CheatView OnAllCarUnlock");
+                s.Run("click AllCarUnlock");
                 Assert.Equal(58, (int)data.CarCount);
-                s.Run("send CheatView OnInitCar");
+                s.Run("click InitCar");
                 Assert.Equal(1, (int)data.CarCount);
-                s.Run("send CheatView OnCanPurchaseCarUnlock");
+                s.Run("click CanPurchaseCarUnlock");
                 Assert.True((bool)data.IsPurchased("Car57"));
 
-                s.Run("send CheatView OnDeskFullClear");
+                s.Run("click DeskFullClear");
                 Assert.Equal(60, (int)stages.StarCount);
                 Assert.Equal(20, (int)stages.PowerCount);
                 Assert.True((bool)stages.IsSingleUnlock(20));
-                s.Run("send CheatView OnTableStar1Clear");
+                s.Run("click TableStar1Clear");
                 Assert.Equal(80, (int)stages.StarCount);
-                s.Run("send CheatView OnGroundRewardClear");
+                s.Run("click GroundRewardClear");
                 Assert.Equal(0, (int)stages.GetSingleStage(59).ClearLevel);
                 Assert.True((bool)stages.IsSingleUnlock(59));
                 Assert.False((bool)stages.IsSingleUnlock(60));
-                s.Run("send CheatView OnBeachFullClear");
+                s.Run("click BeachFullClear");
                 Assert.Equal(197, (int)stages.StarCount);
 
-                s.Run("send CheatView OnRemoveAD");
+                s.Run("click RemoveAD");
                 Assert.True((bool)data.IsRemoveAD);
-                s.Run("send CheatView OnInitAD");
+                s.Run("click InitAD");
                 Assert.False((bool)data.IsRemoveAD);
 
-                s.Run("send CheatView OnAddCoin 50", "send CheatView OnAllInit");
+                s.Run("click AddCoin", "click AllInit");
                 Assert.Equal(0, (int)data.Coin);
                 Assert.Equal(0, (int)stages.StarCount);
                 Assert.Equal(1, (int)data.CarCount);
-                s.Run("send CheatView OnClose");
+                s.Run("click Close");
                 Assert.False(s.IsActive("CheatView"));
                 Assert.DoesNotContain("[error]", s.Output);
             }

@@ -101,6 +101,7 @@ namespace Game.Tests
                 for (int i = 0; i < 5; i++)
                     points += ((string)s.Component("rankManager/numbers" + i, "UnityEngine.UI.Image").sprite.name).Last();
                 Assert.Equal("00123", points);
+                Assert.Contains("[social] leaderboard screen", s.Run("click LeaderBoardBtn"));
 
                 s.Run("click Rank1on1Btn", "wait 1");
                 Assert.True(s.IsActive("waitManager"));
@@ -152,7 +153,7 @@ namespace Game.Tests
                 }
                 Assert.NotEqual((float)a.Find("Car1(Clone)").transform.position.x, (float)a.Find("Car2(Clone)").transform.position.x);
 
-                a.Run("send EmotionManager OnEmotion 2");
+                a.Run("click EmotionBtn", "click Emotion3");
                 Until(() => b.Component("PlayerAvatar" + Number(a), "SpriteLoader").EmotionImage.sprite != null, p);
                 Assert.Equal("Image/Multi/Emotion/Emo3", (string)b.Component("PlayerAvatar" + Number(a), "SpriteLoader").EmotionImage.sprite.name);
 

@@ -25,7 +25,7 @@ namespace Game.Tests
             {
                 StageTests.ToStage(s, "Stage1");
                 StageTests.Pull(s, 200);
-                s.Run("send uiManager OnPause");
+                s.Run("click pauseBtn");
                 Assert.Equal("PAUSE", StageTests.State(s));
                 Assert.True(s.IsActive("stopPopupManager"));
                 float y = carY(s);
@@ -37,7 +37,7 @@ namespace Game.Tests
                 s.Run("click resumeBtn", "wait 0.5");
                 Assert.Equal("PLAY", StageTests.State(s));
                 Assert.True(carY(s) > y);
-                s.Run("send uiManager OnPause", "click homeBtn", "wait 2");
+                s.Run("click pauseBtn", "click homeBtn", "wait 2");
                 Assert.Equal("GameTitle", (string)s.Static("UnityEngine.Host", "ActiveScene"));
             }
         }
@@ -74,13 +74,13 @@ namespace Game.Tests
                 StageTests.ToStage(s, "Stage1");
                 for (int left = 2; left >= 0; left--)
                 {
-                    s.Run("send mapItemManager OnMapView");
+                    s.Run("click mapItemManager");
                     Assert.Equal("IN_BIRDVIEW", StageTests.State(s));
                     StageTests.WaitFor(s, "READY", 6f);
                     Assert.Equal(left, (int)StageTests.PlayerData(s).MapItemCount);
                 }
                 Assert.True(s.IsActive("mapItemManager/adView"));
-                Assert.Contains("[ad] rewarded ad watched", s.Run("send mapItemManager OnMapView"));
+                Assert.Contains("[ad] rewarded ad watched", s.Run("click mapItemManager"));
                 Assert.Equal(3, (int)StageTests.PlayerData(s).MapItemCount);
                 Assert.False(s.IsActive("mapItemManager/adView"));
             }
@@ -94,7 +94,7 @@ namespace Game.Tests
                 clearStage1(s);
                 Assert.Equal(10, (int)StageTests.PlayerData(s).Coin);
                 s.SetStatic("SelvaTec.Common.CommonState", "adRewardType", "COINx2");
-                s.Run("send clearPopupManager OnADReward", "wait 2");
+                s.Run("click RewardBtn", "wait 2");
                 Assert.Equal(110, (int)StageTests.PlayerData(s).Coin);
                 Assert.False(s.IsActive("RewardBtn"));
             }
@@ -108,7 +108,7 @@ namespace Game.Tests
                 StageTests.PlayerData(s).AddCoin(1000);
                 clearStage1(s);
                 Assert.True(s.IsActive("MiniBoxBtn"));
-                s.Run("send clearPopupManager OnMiniBoxOpen", "send box_ani OnShowComplete", "mouse box_ani down", "mouse box_ani up");
+                s.Run("click MiniBoxBtn", "send box_ani OnShowComplete", "mouse box_ani down", "mouse box_ani up");
                 Assert.Equal(510, (int)StageTests.PlayerData(s).Coin);
                 s.Run("wait 0.6", "send lightManager OnComplete");
                 Assert.True(s.IsActive("extractView"));

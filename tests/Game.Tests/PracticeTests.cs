@@ -23,8 +23,8 @@ namespace Game.Tests
                 Assert.Equal(1, (int)StageTests.PlayerData(s).GetType().GetField("playerData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(StageTests.PlayerData(s)).playPracticeCount);
                 s.Run("click continueBtn", "wait 2");
                 StageTests.WaitFor(s, "READY");
-                s.Run("click pauseBtn");
-                Assert.True(s.IsActive("pauseManager"));
+                Assert.DoesNotContain("pauseTitleText", s.Run("texts"));
+                Assert.Contains("pauseTitleText", s.Run("click pauseBtn", "texts"));
                 s.Run("click lobbyBtn", "wait 2");
                 Assert.Equal("GameMultiRobby", (string)s.Static("UnityEngine.Host", "ActiveScene"));
             }

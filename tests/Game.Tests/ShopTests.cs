@@ -49,7 +49,7 @@ namespace Game.Tests
         {
             using (GameSession s = new GameSession())
             {
-                toShop(s, "OnAddCoin 12000");
+                toShop(s, "AddCoin", "AddCoin");
                 Assert.Contains("CarNameText: 자동차 1", s.Run("texts"));
                 Assert.True(s.IsActive("selectBtn"));
                 showCar2(s);
@@ -61,7 +61,7 @@ namespace Game.Tests
                 s.Run("click CancelBtn");
                 Assert.False((bool)data(s).IsPurchased("Car2"));
                 s.Run("click coinPurchaseBtn", "click OkBtn", "wait 0.5");
-                Assert.Equal(2000, (int)data(s).Coin);
+                Assert.Equal(10000, (int)data(s).Coin);
                 Assert.True((bool)data(s).IsPurchased("Car2"));
                 Assert.True(s.IsActive("selectBtn"));
                 Assert.False(s.IsActive("coinPurchaseBtn") || s.IsActive("Car2/Rocker"));
@@ -69,7 +69,7 @@ namespace Game.Tests
 
                 s.Restart();
                 TitleTests.ToTitle(s);
-                Assert.Equal(2000, (int)data(s).Coin);
+                Assert.Equal(10000, (int)data(s).Coin);
                 Assert.True((bool)data(s).IsPurchased("Car2"));
                 Assert.Equal("Car2", (string)data(s).CarModel);
                 Assert.Contains("CarNameText: 자동차 2", s.Run("click shopBtn", "wait 2", "texts"));
@@ -82,24 +82,24 @@ namespace Game.Tests
         {
             using (GameSession s = new GameSession())
             {
-                toShop(s, "OnAddCoin 9999");
+                toShop(s, "AddCoin", "RemoveCoin");
                 Assert.True(s.IsActive("buyBoxActive"));
                 showCar2(s);
                 Assert.Contains("MessageText: 골드가 부족합니다.", s.Run("click coinPurchaseBtn", "click OkBtn", "wait 0.5", "texts"));
-                Assert.Equal(9999, (int)data(s).Coin);
+                Assert.Equal(9000, (int)data(s).Coin);
                 Assert.False((bool)data(s).IsPurchased("Car2"));
                 s.Run("key Escape");
                 Assert.False(s.IsActive("BaseView"));
                 Assert.Equal("GameShop", (string)s.Static("UnityEngine.Host", "ActiveScene"));
 
                 s.Restart();
-                toShop(s, "OnRemoveCoin 9600");
+                toShop(s, "RemoveCoin", "RemoveCoin", "RemoveCoin", "RemoveCoin", "RemoveCoin", "RemoveCoin", "RemoveCoin", "RemoveCoin", "RemoveCoin");
                 Assert.True(s.IsActive("buyBoxDeActive"));
                 tapBoxButton(s);
                 Assert.Contains("MessageText: 골드가 부족합니다.", s.Run("texts"));
                 s.Run("click OkBtn");
                 Assert.False(s.IsActive("boxView"));
-                Assert.Equal(399, (int)data(s).Coin);
+                Assert.Equal(0, (int)data(s).Coin);
                 Assert.DoesNotContain("[error]", s.Output);
             }
         }
@@ -139,7 +139,7 @@ namespace Game.Tests
             using (GameSession s = new GameSession())
             {
                 TitleTests.ToTitle(s);
-                StageSelectTests.Cheat(s, "OnAddCoin 1000");
+                data(s).AddCoin(1000);
                 data(s).AddBonus(300);
                 s.Run("click shopBtn", "wait 2");
 
@@ -180,6 +180,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCheatPanelsBonusGivesBonusBoxesWithCars()
+        {
+            using (GameSession s = new GameSession())
+            {
+                toShop(s, "Bonus");
+                Assert.Contains("bonusCountText: 5", s.Run("texts"));
+                s.Run("click bonusBtn");
+                Assert.Contains("title: 자동차 32", openBox(s));
+                Assert.True((bool)data(s).IsPurchased("Car32"));
+                Assert.DoesNotContain("[error]", s.Output);
+            }
+        }
+
+        [Fact]
         public void BoxDrawFollowsTheGradeWeightsAndADuplicateIsNotGrantedAgain()
         {
             using (GameSession s = new GameSession())
@@ -200,7 +214,8 @@ namespace Game.Tests
                 foreach (string never in new string[] { "Car1", "Car10", "Car25", "Car51", "Car58" })
                     Assert.False(n.ContainsKey(never));
 
-                toShop(s, "OnAllCarUnlock", "OnAddCoin 500");
+                data(s).AddCoin(500);
+                toShop(s, "AllCarUnlock");
                 tapBoxButton(s);
                 Assert.Contains("alreadyHasText: 이미 보유한 차량입니다", openBox(s));
                 Assert.False(s.IsActive("congraturationView"));
@@ -215,7 +230,7 @@ namespace Game.Tests
         {
             using (GameSession s = new GameSession())
             {
-                toShop(s, "OnDeskFullClear", "OnTableFullClear");
+                toShop(s, "DeskFullClear", "TableFullClear");
                 Assert.True(s.IsActive("achievementPopup"));
                 Assert.Contains("AchievementMessage: 별 120개를 모았습니다!", s.Run("texts"));
                 s.Run("key Escape");

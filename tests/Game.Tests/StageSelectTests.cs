@@ -9,13 +9,13 @@ namespace Game.Tests
             return TitleTests.ToTitle(s) + s.Run("click singleBtn", "wait 2");
         }
 
-        /// <summary>Opens the title's cheat panel, sends each "Method [arg]" to it and closes it.</summary>
-        internal static void Cheat(GameSession s, params string[] calls)
+        /// <summary>Opens the title's cheat panel, clicks each of its buttons and closes it.</summary>
+        internal static void Cheat(GameSession s, params string[] buttons)
         {
             s.Run("click CheatBtn");
-            foreach (string c in calls)
-                s.Run("send CheatView " + c);
-            s.Run("send CheatView OnClose");
+            foreach (string b in buttons)
+                s.Run("click " + b);
+            s.Run("click Close");
         }
 
         private static bool missSound(GameSession s)
@@ -35,10 +35,10 @@ namespace Game.Tests
                 Assert.False(s.IsActive("Stage2/numbers0") || s.IsActive("Stage2/starObj") || s.IsActive("Stage2/PerfectObj"));
                 Assert.True(s.IsActive("Stage20/carObj"));
 
-                s.Run("send uiManager OnRightPage", "send Page1 OnHideComplete");
+                s.Run("click RightArrow", "send Page1 OnHideComplete");
                 Assert.True(s.IsActive("Page2") && s.IsActive("Dot2") && s.IsActive("LeftArrow"));
                 Assert.False(s.IsActive("Page1") || s.IsActive("Dot1"));
-                s.Run("send uiManager OnLeftPage", "send Page2 OnHideComplete");
+                s.Run("click LeftArrow", "send Page2 OnHideComplete");
                 Assert.True(s.IsActive("Page1"));
 
                 s.Run("click Stage2");
@@ -65,10 +65,10 @@ namespace Game.Tests
             using (GameSession s = new GameSession())
             {
                 TitleTests.ToTitle(s);
-                Cheat(s, "OnDeskStar1Clear", "OnTableStar1Clear", "OnGroundStar1Clear");
+                Cheat(s, "DeskStar1Clear", "TableStar1Clear", "GroundStar1Clear");
                 s.Run("click singleBtn", "wait 2");
                 Assert.True(s.IsActive("Page3"));
-                s.Run("send uiManager OnRightPage");
+                s.Run("click RightArrow");
                 Assert.True(s.IsActive("BeachLock/LockView"));
                 string texts = s.Run("texts");
                 Assert.Contains("CurrentStarText: 060", texts);
@@ -78,7 +78,7 @@ namespace Game.Tests
                 Assert.Equal("GameStage", (string)s.Static("UnityEngine.Host", "ActiveScene"));
 
                 s.Run("click MainBtn", "wait 2");
-                Cheat(s, "OnDeskFullClear", "OnTableFullClear");
+                Cheat(s, "DeskFullClear", "TableFullClear");
                 s.Run("click singleBtn", "wait 2");
                 Assert.True(s.IsActive("Page4"));
                 Assert.True(s.Find("Stage1/PerfectObj").activeSelf);

@@ -36,7 +36,7 @@ namespace Game.Tests
             TitleTests.ToTitle(s);
             s.Run("click singleBtn", "wait 2");
             for (int i = 0; i < 4 && !s.IsActive(stage); i++)
-                s.Run("send uiManager OnLeftPage");
+                s.Run("click LeftArrow");
             s.Run("click " + stage);
             WaitFor(s, "READY");
         }
@@ -55,7 +55,7 @@ namespace Game.Tests
                 s.Run("click singleBtn", "wait 2", "click Stage1", "wait 2");
                 Assert.Contains("title: 책상 1", s.Run("texts"));
                 WaitFor(s, "INTRO", 3f);
-                s.Run("send uiManager OnSkipClick");
+                s.Run("click skipBtn");
                 WaitFor(s, "INTRO_COMPLETE", 3f);
                 Assert.Contains("CountText: 3", s.Run("texts"));
                 Pull(s, 200);
@@ -74,7 +74,7 @@ namespace Game.Tests
                 Assert.Equal("PLAY", State(s));
                 Assert.InRange((float)s.Static("SelvaTec.Common.CommonState", "Gauge"), 100f, 200f);
                 dynamic car = s.Find("Car1(Clone)").transform;
-                s.Run("send controllerManager OnRightDown", "wait 0.3", "send controllerManager OnRightUp");
+                s.Run("down controller1", "wait 0.3", "up controller1");
                 float right = car.localEulerAngles.z;
                 Assert.InRange(right, 180f, 359f);
                 s.Run("key LeftArrow down", "wait 0.6", "key LeftArrow up");

@@ -55,7 +55,7 @@ namespace Game.Tests
             using (GameSession s = new GameSession())
             {
                 ToTitle(s);
-                s.Run("send uiManager OnChangeLanguage");
+                s.Run("click langView");
                 string texts = s.Run("texts");
                 Assert.Contains("SingleText: Single Play", texts);
                 Assert.Contains("langView: English", texts);
@@ -64,7 +64,7 @@ namespace Game.Tests
                 s.Restart();
                 ToTitle(s);
                 Assert.Contains("SingleText: Single Play", s.Run("texts"));
-                s.Run("send uiManager OnChangeLanguage");
+                s.Run("click langView");
                 Assert.Contains("SingleText: 싱글 플레이", s.Run("texts"));
             }
         }
