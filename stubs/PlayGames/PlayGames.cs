@@ -1,7 +1,7 @@
 // Stand-in for the game platform's services (Google Play Games) other than its rooms: leaderboard
 // and achievement reports are printed; the saved-games cloud keeps each save as a named file in the
-// signed-in user's folder of the cloud folder, its save time the file's time. Answers and room events (Room.cs) reach the game on
-// the main thread, on a later frame, as the real service's do.
+// signed-in user's folder of the cloud folder, its save time the file's time. Answers and room
+// events (Room.cs) reach the game on the main thread, on a later frame, as the real service's do.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -122,20 +122,12 @@ namespace Player
             string[] names = path.Split('/');
             foreach (GameObject root in roots)
                 foreach (Transform t in Wiring.All<Transform>(root))
-                    if (at(t, names))
+                    if (Host.IsAt(t, names))
                         return t.gameObject;
             int cut = path.LastIndexOf('/');
             if (cut < 0)
                 throw new InvalidOperationException("no object " + path);
             return Wiring.NewObject(path.Substring(cut + 1), new Type[] { typeof(RectTransform) }, find(roots, path.Substring(0, cut)).transform);
-        }
-
-        private static bool at(Transform t, string[] names)
-        {
-            for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
-                if (t == null || t.name != names[i])
-                    return false;
-            return true;
         }
 
         private static UnityEngine.Component component(GameObject[] roots, string typeName)

@@ -428,20 +428,18 @@ namespace UnityEngine
         {
             string[] parts = path.Trim('/').Split('/');
             foreach (GameObject go in objects.ToArray())
-            {
-                if (go.destroyed || (activeOnly && !go.activeInHierarchy) || go.name != parts[parts.Length - 1])
-                    continue;
-                Transform t = go.transform;
-                bool match = true;
-                for (int i = parts.Length - 2; i >= 0 && match; i--)
-                {
-                    t = t.parentTransform;
-                    match = t != null && t.name == parts[i];
-                }
-                if (match)
+                if (!go.destroyed && (!activeOnly || go.activeInHierarchy) && IsAt(go.transform, parts))
                     return go;
-            }
             return null;
+        }
+
+        /// <summary>Whether t is at the path of names "parent/child", the last name t's own.</summary>
+        public static bool IsAt(Transform t, string[] names)
+        {
+            for (int i = names.Length - 1; i >= 0; i--, t = t.parentTransform)
+                if (t == null || t.name != names[i])
+                    return false;
+            return true;
         }
 
         public static List<GameObject> All()
