@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -73,6 +74,12 @@ namespace Game.Tests
                 Assert.True((bool)data(s).IsPurchased("Car2"));
                 Assert.Equal("Car2", (string)data(s).CarModel);
                 Assert.Contains("CarNameText: 자동차 2", s.Run("click shopBtn", "wait 2", "texts"));
+
+                // Data saved with no car model falls back to the first car on the next launch.
+                data(s).CarModel = null;
+                data(s).Save();
+                s.Restart();
+                Assert.Equal("Car1", (string)data(s).CarModel);
                 Assert.DoesNotContain("[error]", s.Output);
             }
         }
@@ -136,9 +143,14 @@ namespace Game.Tests
         [Fact]
         public void PrizeBoxCancelOnceMoreAndBonusBox()
         {
+            CultureInfo home = CultureInfo.CurrentCulture;
+            // The box term's stamp is written at the intro in one culture and read at the purchase
+            // in another, as when the phone's language changes.
+            CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
             using (GameSession s = new GameSession())
             {
                 TitleTests.ToTitle(s);
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
                 data(s).AddCoin(1000);
                 data(s).AddBonus(300);
                 s.Run("click shopBtn", "wait 2");
@@ -177,6 +189,7 @@ namespace Game.Tests
                 Assert.False(s.IsActive("bonusBtn") || s.IsActive("boxView"));
                 Assert.DoesNotContain("[error]", s.Output);
             }
+            CultureInfo.CurrentCulture = home;
         }
 
         [Fact]
@@ -299,7 +312,7 @@ namespace Game.Tests
                 Assert.Equal(2, spawnedCoins(s) - before);
                 Assert.Contains("[ad] rewarded ad watched", s.Run("click adBtn"));
                 Assert.Contains("timer: 04:5", s.Run("texts"));
-                TimeSpan boost = DateTime.Parse(pref(s, "REWARD_TIME")) - DateTime.Now;
+                TimeSpan boost = DateTime.Parse(pref(s, "REWARD_TIME"), CultureInfo.InvariantCulture) - DateTime.Now;
                 Assert.InRange(boost.TotalMinutes, 4.9, 5);
                 before = spawnedCoins(s);
                 s.Run("wait 2");

@@ -3,13 +3,14 @@ using UnityEngine.Analytics;
 using SelvaTec.Common;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace SelvaTec.Common
 {
 	/// <summary>
 	/// Turns start and end calls into Unity Analytics custom events. Start stamps are kept in
-	/// PlayerPrefs as DateTime.Now.ToString() text, so an open span survives an app restart and the
-	/// reported seconds include time the app was closed.
+	/// PlayerPrefs as invariant-culture DateTime.Now text, so an open span survives an app restart
+	/// and the reported seconds include time the app was closed.
 	/// </summary>
 	public class CommonAnalytics
 	{
@@ -24,7 +25,7 @@ namespace SelvaTec.Common
 		private const string	SINGLE_CAR			=	"SINGLE_CAR";
 		private const string	SINGLE_STAGE_PLAY_TIME =	"SINGLE_STAGE_PLAY_TIME";
 		private const string	SINGLE_GOT_COIN		=	"SINGLE_GOT_COIN";
-		private const string	SIGNLE_STAGE_CLEAR	=	"SINGLE_TAGE_CLEAR";
+		private const string	SIGNLE_STAGE_CLEAR	=	"SINGLE_STAGE_CLEAR";
 
 		private const string	SHOP_STAY_TIME		=	"SHOP_STAY_TIME";
 		private const string	SHOP_IAP			=	"SHOP_IAP";
@@ -78,7 +79,7 @@ namespace SelvaTec.Common
 			
 			if(string.Empty.Equals(temp))
 			{
-				temp	=	DateTime.Now.ToString();
+				temp	=	DateTime.Now.ToString(CultureInfo.InvariantCulture);
 				PlayerPrefs.SetString(BOX_TERM, temp);
 				PlayerPrefs.Save();
 			}
@@ -89,11 +90,11 @@ namespace SelvaTec.Common
 			// With no stored stamp the default is now. The text form drops sub-second digits, so
 			// the span is rarely exactly zero: a stamp of 12:00:05 read at 12:00:05.730 gives 0.73
 			// s.
-			string	beforeTime	= PlayerPrefs.GetString(BOX_TERM, DateTime.Now.ToString());
+			string	beforeTime	= PlayerPrefs.GetString(BOX_TERM, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			
-			// Parsing uses the current culture, as writing did. A stamp the current culture cannot
-			// read throws FormatException.
-			DateTime	before	= Convert.ToDateTime(beforeTime);
+			// Parsing uses the invariant culture, as writing did, so a change of the device's
+			// culture does not make the stamp unreadable.
+			DateTime	before	= Convert.ToDateTime(beforeTime, CultureInfo.InvariantCulture);
 			
 			TimeSpan	checkTime	= DateTime.Now - before;
 			
@@ -106,7 +107,7 @@ namespace SelvaTec.Common
 				float	time	= (float)(timeCheckValue / 1000);
 				
 				// Restamp so the next term counts from this purchase.
-				PlayerPrefs.SetString(BOX_TERM, DateTime.Now.ToString());
+				PlayerPrefs.SetString(BOX_TERM, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 				PlayerPrefs.Save();
 				
 				//Data
@@ -124,7 +125,7 @@ namespace SelvaTec.Common
 			
 			if(string.Empty.Equals(temp))
 			{
-				temp	=	DateTime.Now.ToString();
+				temp	=	DateTime.Now.ToString(CultureInfo.InvariantCulture);
 				PlayerPrefs.SetString(AD_TERM, temp);
 				PlayerPrefs.Save();
 			}
@@ -135,9 +136,9 @@ namespace SelvaTec.Common
 		/// </summary>
 		public void ADReward(CommonData.LogADReward reward)
 		{
-			string	beforeTime	= PlayerPrefs.GetString(AD_TERM, DateTime.Now.ToString());
+			string	beforeTime	= PlayerPrefs.GetString(AD_TERM, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			
-			DateTime	before	= Convert.ToDateTime(beforeTime);
+			DateTime	before	= Convert.ToDateTime(beforeTime, CultureInfo.InvariantCulture);
 			
 			TimeSpan	checkTime	= DateTime.Now - before;
 			
@@ -147,7 +148,7 @@ namespace SelvaTec.Common
 			{
 				float	time	= (float)(timeCheckValue / 1000);
 				
-				PlayerPrefs.SetString(AD_TERM, DateTime.Now.ToString());
+				PlayerPrefs.SetString(AD_TERM, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 				PlayerPrefs.Save();
 				
 				//Data
@@ -172,7 +173,7 @@ namespace SelvaTec.Common
 			{
 				StageChecking	= true;
 				
-				PlayerPrefs.SetString(SINGLE_STAY_TIME, DateTime.Now.ToString());
+				PlayerPrefs.SetString(SINGLE_STAY_TIME, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 				PlayerPrefs.Save();
 			}
 		}
@@ -183,9 +184,9 @@ namespace SelvaTec.Common
 		/// </summary>
 		public void EndStageStay()
 		{
-			string	beforeTime	= PlayerPrefs.GetString(SINGLE_STAY_TIME, DateTime.Now.ToString());
+			string	beforeTime	= PlayerPrefs.GetString(SINGLE_STAY_TIME, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			
-			DateTime	before	= Convert.ToDateTime(beforeTime);
+			DateTime	before	= Convert.ToDateTime(beforeTime, CultureInfo.InvariantCulture);
 			
 			TimeSpan	checkTime	= DateTime.Now - before;
 			
@@ -206,15 +207,15 @@ namespace SelvaTec.Common
 		/// </summary>
 		public void StartShopStay()
 		{
-			PlayerPrefs.SetString(SHOP_STAY_TIME, DateTime.Now.ToString());
+			PlayerPrefs.SetString(SHOP_STAY_TIME, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			PlayerPrefs.Save();
 		}
 		
 		public void EndShopStay()
 		{
-			string	beforeTime	= PlayerPrefs.GetString(SHOP_STAY_TIME, DateTime.Now.ToString());
+			string	beforeTime	= PlayerPrefs.GetString(SHOP_STAY_TIME, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			
-			DateTime	before	= Convert.ToDateTime(beforeTime);
+			DateTime	before	= Convert.ToDateTime(beforeTime, CultureInfo.InvariantCulture);
 			
 			TimeSpan	checkTime	= DateTime.Now - before;
 			
@@ -230,15 +231,15 @@ namespace SelvaTec.Common
 
 		public void StartGoldDrive()
 		{
-			PlayerPrefs.SetString(SHOP_GOLDDRIVE, DateTime.Now.ToString());
+			PlayerPrefs.SetString(SHOP_GOLDDRIVE, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			PlayerPrefs.Save();
 		}
 		
 		public void EndGoldDrive()
 		{
-			string	beforeTime	= PlayerPrefs.GetString(SHOP_GOLDDRIVE, DateTime.Now.ToString());
+			string	beforeTime	= PlayerPrefs.GetString(SHOP_GOLDDRIVE, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			
-			DateTime	before	= Convert.ToDateTime(beforeTime);
+			DateTime	before	= Convert.ToDateTime(beforeTime, CultureInfo.InvariantCulture);
 			
 			TimeSpan	checkTime	= DateTime.Now - before;
 			
@@ -260,7 +261,7 @@ namespace SelvaTec.Common
 			{
 				MultiChecking	= true;
 
-				PlayerPrefs.SetString(MULTI_STAY_TIME, DateTime.Now.ToString());
+				PlayerPrefs.SetString(MULTI_STAY_TIME, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 				PlayerPrefs.Save();
 			}
 		}
@@ -270,9 +271,9 @@ namespace SelvaTec.Common
 			
 			MultiChecking	= false;
 
-			string	beforeTime	= PlayerPrefs.GetString(MULTI_STAY_TIME, DateTime.Now.ToString());
+			string	beforeTime	= PlayerPrefs.GetString(MULTI_STAY_TIME, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			
-			DateTime	before	= Convert.ToDateTime(beforeTime);
+			DateTime	before	= Convert.ToDateTime(beforeTime, CultureInfo.InvariantCulture);
 			
 			TimeSpan	checkTime	= DateTime.Now - before;
 			
@@ -288,15 +289,15 @@ namespace SelvaTec.Common
 
 		public void StartRankMade()
 		{
-			PlayerPrefs.SetString(MULTI_RANK_MADE_TIME, DateTime.Now.ToString());
+			PlayerPrefs.SetString(MULTI_RANK_MADE_TIME, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			PlayerPrefs.Save();
 		}
 
 		public void EndRankMade()
 		{
-			string	beforeTime	= PlayerPrefs.GetString(MULTI_RANK_MADE_TIME, DateTime.Now.ToString());
+			string	beforeTime	= PlayerPrefs.GetString(MULTI_RANK_MADE_TIME, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			
-			DateTime	before	= Convert.ToDateTime(beforeTime);
+			DateTime	before	= Convert.ToDateTime(beforeTime, CultureInfo.InvariantCulture);
 			
 			TimeSpan	checkTime	= DateTime.Now - before;
 			

@@ -42,8 +42,8 @@ namespace SelvaTec.Player
 
 		public string CarModel { 
 			get {
-				// Data saved without a car model falls back to "Car1".
-				return playerData.carModel ?? "Car1";
+				// Data saved without a car model (read back as empty) falls back to "Car1".
+				return string.IsNullOrEmpty (playerData.carModel) ? "Car1" : playerData.carModel;
 			}
 			set {
 				playerData.carModel = value;

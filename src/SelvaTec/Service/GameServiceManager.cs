@@ -62,9 +62,10 @@ namespace SelvaTec.Service
             if (OnCloudSaveTimeLoadFailEvent != null)
                 OnCloudSaveTimeLoadFailEvent();
 
-            // One-shot: every subscriber is dropped after the first result, so callers must
-            // re-subscribe before each CloudSaveTime request.
+            // One-shot: every subscriber of both outcomes is dropped after the first result, so
+            // callers must re-subscribe before each CloudSaveTime request.
             OnCloudSaveTimeLoadFailEvent = null;
+            OnCloudSaveTimeLoadEvent = null;
         }
 
         private void Service_OnCloudSaveTimeEvent(string t)
@@ -75,6 +76,7 @@ namespace SelvaTec.Service
             // One-shot like the failure handler; a later result reaches nobody unless the caller
             // subscribes again.
             OnCloudSaveTimeLoadEvent = null;
+            OnCloudSaveTimeLoadFailEvent = null;
         }
 
         private void Service_OnLeftEvent()
@@ -117,9 +119,10 @@ namespace SelvaTec.Service
         {
             if (OnSaveErrorEvent != null)
                 OnSaveErrorEvent();
-            // Save error and save complete each clear only their own list, so after an error the
-            // complete handler stays subscribed.
+            // Save error and save complete each clear both lists, so no handler of either outcome
+            // outlives the save it was subscribed for.
             OnSaveErrorEvent = null;
+            OnSaveCompleteEvent = null;
         }
 
         private void Service_OnSaveCompleteEvent()
@@ -127,6 +130,7 @@ namespace SelvaTec.Service
             if (OnSaveCompleteEvent != null)
                 OnSaveCompleteEvent();
             OnSaveCompleteEvent = null;
+            OnSaveErrorEvent = null;
         }
 
         private void Service_OnGameCancelEvent()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using SelvaTec.Common;
 using System;
+using System.Globalization;
 using SelvaTec.Player;
 using SelvaTec.Obstacle;
 using SelvaTec.Game;
@@ -95,10 +96,10 @@ namespace SelvaTec.Shop
             DateTime init = new DateTime(2015, 11, 7);
 
             // The booster end time is kept as a string in PlayerPrefs so it survives restarts; it
-            // is parsed back with the same culture rules used by ToString.
-            string drive = PlayerPrefs.GetString("REWARD_TIME", init.ToString());
+            // is written and parsed back in the invariant culture, whatever the device's culture.
+            string drive = PlayerPrefs.GetString("REWARD_TIME", init.ToString(CultureInfo.InvariantCulture));
             Debug.Log("보상시간 : " + drive);
-            lastBoosterTime = Convert.ToDateTime(drive);
+            lastBoosterTime = Convert.ToDateTime(drive, CultureInfo.InvariantCulture);
             
 
             uiManager.Init();
@@ -122,7 +123,7 @@ namespace SelvaTec.Shop
             uiManager.SetBoostTime(lastBoosterTime, 5);
             booster = true;
 
-            PlayerPrefs.SetString("REWARD_TIME", lastBoosterTime.ToString());
+            PlayerPrefs.SetString("REWARD_TIME", lastBoosterTime.ToString(CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
         }
 
