@@ -124,10 +124,10 @@ namespace Player
                 Transform pits = child("PitZone", level, Vector3.zero, null).transform;
                 child("Pit1", pits, new Vector3(2f, 16f, 0f), "Pit", typeof(SpriteRenderer), typeof(BoxCollider));
             }
-            // Every level has its Item holder; only item stages put tires in it.
-            Transform items = child("Item", level, Vector3.zero, null).transform;
+            // Only item stages have the Item holder with its tires.
             if (layout == Layout.Item)
             {
+                Transform items = child("Item", level, Vector3.zero, null).transform;
                 for (int i = 1; i <= 3; i++)
                 {
                     GameObject tire = child("Tire" + i, items, new Vector3(-1f + i, 5f * i, 0f), "TIRE", typeof(Tire));

@@ -254,6 +254,13 @@ namespace UnityEngine
             return Host.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
 
+        public void StopCoroutine(string methodName)
+        {
+            foreach (Coroutine c in coroutines)
+                if (c.methodName == methodName)
+                    c.done = true;
+        }
+
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines)

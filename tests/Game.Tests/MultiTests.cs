@@ -266,6 +266,37 @@ namespace Game.Tests
                     s.Dispose();
             }
         }
+
+        [Fact]
+        public void AFriendlyGuestLeavesTheRoomWhenTheHostStopsResponding()
+        {
+            GameSession[] p = Players(17715, "Car1", "Car2");
+            GameSession a = p[0], b = p[1];
+            try
+            {
+                ToLobby(a);
+                ToLobby(b, "Car2");
+                Set(a, "PlayGames.Room", "StartGraceSeconds", 0f);
+                a.Run("click FriendCreateBtn", "click MultiStage2", "click stageManager/startBtn");
+                b.Run("click FriendJoinBtn");
+                Until(() => Counted(a) && Counted(b), p);
+                a.Run("mouse 360 600 down", "mouse 360 400 move", "mouse 360 400 up", "trigger Car1(Clone) Score100");
+                Until(() => Shown(a, "newGameBtn") && Shown(b, "friendBtn"), p);
+
+                // The host starts the rematch and then runs no more.
+                a.Run("click newGameBtn");
+                Assert.Contains("방장의 응답이 없습니다.", b.Run("wait 14", "texts"));
+                b.Run("click OkBtn", "wait 2");
+                Assert.Contains("GameMultiRobby", b.Run("scene"));
+                Assert.False((bool)b.Static("SelvaTec.Service.GameServiceManager", "Instance").IsConnected());
+                Assert.DoesNotContain("[error]", a.Output + b.Output);
+            }
+            finally
+            {
+                foreach (GameSession s in p)
+                    s.Dispose();
+            }
+        }
         #endregion
 
         #region Rules

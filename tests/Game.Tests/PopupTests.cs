@@ -76,7 +76,9 @@ namespace Game.Tests
                 {
                     s.Run("click mapItemManager");
                     Assert.Equal("IN_BIRDVIEW", StageTests.State(s));
+                    Assert.False(s.IsActive("backgroundEffect0"));
                     StageTests.WaitFor(s, "READY", 6f);
+                    Assert.True(s.IsActive("backgroundEffect0"));
                     Assert.Equal(left, (int)StageTests.PlayerData(s).MapItemCount);
                 }
                 Assert.True(s.IsActive("mapItemManager/adView"));
@@ -115,6 +117,13 @@ namespace Game.Tests
                 Assert.Equal(2, (int)StageTests.PlayerData(s).CarCount);
                 s.Run("send lightManager OffComplete", "wait 0.6", "click OkBtn1");
                 Assert.Equal("RESULT", StageTests.State(s));
+
+                // A second box cancelled before it is opened goes back to the result, and the
+                // back key then leaves for the stage select.
+                s.Run("click MiniBoxBtn", "send box_ani OnShowComplete", "key Escape");
+                Assert.Equal("RESULT", StageTests.State(s));
+                Assert.Equal(510, (int)StageTests.PlayerData(s).Coin);
+                Assert.Contains("[scene] GameStage", s.Run("key Escape", "wait 2"));
             }
         }
 

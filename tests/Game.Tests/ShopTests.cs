@@ -318,7 +318,7 @@ namespace Game.Tests
                 s.Run("wait 2");
                 Assert.Equal(4, spawnedCoins(s) - before);
 
-                s.Run("key Escape");
+                Assert.Contains("[analytics] Stay SHOP_GOLDDRIVE=", s.Run("key Escape"));
                 Assert.True(s.IsActive("shopManager"));
                 Assert.False(s.IsActive("gdManager"));
                 Assert.Contains("\"coin\":4", pref(s, "PLAYER_DATA"));

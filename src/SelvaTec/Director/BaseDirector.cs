@@ -98,7 +98,7 @@ namespace SelvaTec.Director{
 					break;
 				case CommonData.STAGE_STYLE.BEACH:
 					setCameraBackColor (238, 222, 175);
-					loadEffect ("Image/Stage/Desk/desk_ef_1");
+					loadEffect ("Image/Stage/Beach/beach_ef_1");
 					break;
 				default:
 					break;
@@ -194,14 +194,14 @@ namespace SelvaTec.Director{
 			
 
 		/// <summary>
-		/// Each channel is divided by 254. For example, 204 becomes about 0.803.
+		/// Each channel is divided by 255. For example, 204 becomes 0.8.
 		/// </summary>
 		private void setCameraBackColor(float r, float g, float b){
 
 			if (mainCam != null) {
-				float red = r / 254.0f;
-				float green = g / 254.0f;
-				float blue = b / 254.0f;
+				float red = r / 255.0f;
+				float green = g / 255.0f;
+				float blue = b / 255.0f;
 				mainCam.backgroundColor = new Color (red, green, blue);
 			}
 		}
@@ -218,11 +218,9 @@ namespace SelvaTec.Director{
 		}
 
 		protected void SetBackgroundEffectVisible(bool isShow){
-			if (!isShow) {
-				int j = backgroundEffect.Length;
-				for (int i = 0; i < j; i++) {
-					backgroundEffect [i].gameObject.SetActive (isShow);
-				}
+			int j = backgroundEffect.Length;
+			for (int i = 0; i < j; i++) {
+				backgroundEffect [i].gameObject.SetActive (isShow);
 			}
 		}
 
@@ -398,10 +396,11 @@ namespace SelvaTec.Director{
 
 		protected void BackwardScene(){
 			
-			// Does nothing when no previous scene is stored. Otherwise, player data is saved
-			// before leaving.
+			// Does nothing when no previous scene is stored. Otherwise, player data is saved and
+			// the invite subscription made in Start is dropped before leaving.
 			if (CommonState.OldScene != null && !string.Empty.Equals (CommonState.OldScene)) {
 				PlayerDataManager.Instance.Save ();
+				GameServiceManager.Instance.ReleaseInviteNotiEvent ();
 				Release ();
 
 				if (loaderManager != null) {

@@ -21,7 +21,7 @@ namespace SelvaTec.Director
         private bool cameraAct;
         protected ObstacleInfo[] obstacleList;
         protected Coin[] coinList;
-        protected Tire[] tireList;
+        protected Tire[] tireList = new Tire[0];
         protected CommonData.SCORE score;
         private float cameraDelayTime;
         private CamDirector camDirector;
@@ -190,8 +190,8 @@ namespace SelvaTec.Director
             if (itemTrans != null)
             {
                 GameObject itemParent = itemTrans.gameObject;
-                // COMPLETE_TIRE is the total number of tires on the stage. If the stage has no
-                // "Item" child, it stays at its last value and tireList is not rebuilt.
+                // COMPLETE_TIRE is the total number of tires on the stage. A stage with no "Item"
+                // child keeps no tires: COMPLETE_TIRE stays 0 and tireList empty.
                 COMPLETE_TIRE = itemParent.transform.childCount;
                 tireList = new Tire[COMPLETE_TIRE];
                 for (int i = 0; i < COMPLETE_TIRE; i++)

@@ -136,11 +136,11 @@ namespace SelvaTec.Director {
         }
 
         private void MiniBoxCancel() {
-            CommonState.PlayState = CommonData.GAME_STATE.READY;
+            CommonState.PlayState = CommonData.GAME_STATE.RESULT;
             isCanBoxCancel = false;
             RewardView.SetActive(false);
-            // Cancelling restores the result UI and returns to the main camera. The state goes
-            // back to READY instead of RESULT.
+            // Cancelling restores the result UI and returns to the main camera and the result
+            // state.
             uiManager.ReleaseBoxView(usedADReward);
             uiManager.SetMiniBoxButtonPosition(usedADReward);
             uiManager.SetGoldVisible(true);
@@ -612,9 +612,9 @@ namespace SelvaTec.Director {
         }
 
         private void SetStageClear() {
-            // The condition groups as SCORE_0 OR (SCORE_IN AND every tire collected), because &&
+            // The condition groups as SCORE_100 OR (SCORE_IN AND every tire collected), because &&
             // binds tighter than ||.
-            if (score == CommonData.SCORE.SCORE_0 || score == CommonData.SCORE.SCORE_IN && haveTire == COMPLETE_TIRE) {
+            if (score == CommonData.SCORE.SCORE_100 || score == CommonData.SCORE.SCORE_IN && haveTire == COMPLETE_TIRE) {
                 playPerfactEffect();
             }
 

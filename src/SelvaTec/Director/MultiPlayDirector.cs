@@ -310,7 +310,7 @@ namespace SelvaTec.Director
 		private void hostNotResponse()
 		{
 			readyTimer = false;
-			leaveRoom ();
+			GameServiceManager.Instance.Leave ();
 			CommonState.NetGameType = CommonNetData.GAME.NONE;
 			AlertManager.Instance.Message(CommonLanguage.Instance.Message(CommonLanguage.WORD.ALERT_TITLE_MESSAGE), CommonLanguage.Instance.Message(CommonLanguage.WORD.MULTI_NOT_RESPONSE), hostNotResponseMessage);
 		}
@@ -345,7 +345,7 @@ namespace SelvaTec.Director
 		private void ClientNoResponse()
 		{
 			readyTimer = false;
-			leaveRoom ();
+			GameServiceManager.Instance.Leave ();
 			CommonState.NetGameType = CommonNetData.GAME.NONE;
 			AlertManager.Instance.Message(CommonLanguage.Instance.Message(CommonLanguage.WORD.ALERT_TITLE_MESSAGE), CommonLanguage.Instance.Message(CommonLanguage.WORD.MULTI_CLIENT_NO_RESPONSE), hostNotResponseMessage);
 		}
@@ -778,7 +778,7 @@ namespace SelvaTec.Director
 
 			SpriteRenderer spr = startObj.GetComponent<SpriteRenderer> ();
 
-			float sTotal = Mathf.Abs (spr.bounds.min.x) + Mathf.Abs (spr.bounds.max.x);
+			float sTotal = spr.bounds.max.x - spr.bounds.min.x;
 
 			float sMin = spr.bounds.min.x;
 

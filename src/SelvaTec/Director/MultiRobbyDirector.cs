@@ -707,6 +707,7 @@ namespace SelvaTec.Director
             }
             else
             {
+                connectState = CommonData.CONNECT_STATE.NONE;
                 uiManager.Menu();
 
                 carContainer.SetActive(true);
@@ -1079,7 +1080,9 @@ namespace SelvaTec.Director
             wait = true;
             waitTime = 0;
 
-            StartCoroutine(responseDelayProc());
+            // A watchdog still running from an earlier wait is stopped, so only one counts.
+            StopCoroutine("responseDelayProc");
+            StartCoroutine("responseDelayProc");
         }
 
         private IEnumerator responseDelayProc()

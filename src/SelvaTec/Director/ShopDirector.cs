@@ -147,9 +147,8 @@ namespace SelvaTec.Director
                     shopManager.BackEvent();
                     break;
                 case ShopMode.DRIVE:
-                    // The back key leaves the drive directly, without the analytics end, HideAd or
-                    // GoldManager reset done in GdManager_OnBackEvent.
-                    outDrive();
+                    // The back key leaves the drive as the drive's back button does.
+                    GdManager_OnBackEvent();
                     break;
             }
         }
