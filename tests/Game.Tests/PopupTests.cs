@@ -143,6 +143,13 @@ namespace Game.Tests
                 s.Run("click ChapterCarUseBtn");
                 Assert.Equal("Car29", (string)StageTests.PlayerData(s).CarModel);
                 Assert.Equal("RESULT", StageTests.State(s));
+
+                // The new car is swapped in and jumps and lands on the next try.
+                s.Run("click RetryBtn");
+                StageTests.WaitFor(s, "READY");
+                StageTests.Pull(s, 200);
+                s.Run("trigger Car29(Clone) Jump", "wait 2");
+                Assert.Equal(1f, (float)s.Find("Car29(Clone)/CarBody").transform.localScale.x);
             }
         }
 

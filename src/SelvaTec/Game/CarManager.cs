@@ -337,8 +337,7 @@ namespace SelvaTec.Game
 
 		/// <summary>
 		/// Rebuilds the car state from positions supplied by the caller instead of reading the
-		/// transform. Unlike Init, it also loads the bump effect, and it does not look up
-		/// WallChecker.
+		/// transform. Unlike Init, it also loads the bump effect.
 		/// </summary>
 		public void UpdateInit(Vector3 ip, Quaternion ir, Quaternion ibr)
 		{
@@ -346,6 +345,7 @@ namespace SelvaTec.Game
 
 			carBody = gameObject.transform.FindChild("CarBody").gameObject;
 			obsChecker = gameObject.transform.FindChild("ObstacleChecker").gameObject;
+			wallChecker = gameObject.transform.FindChild("WallChecker").gameObject;
 
 			//Bump
 			GameObject obj = Resources.Load<GameObject>("SpineAni/Bump/BumpEffect");
@@ -1174,7 +1174,7 @@ namespace SelvaTec.Game
 			}
 
 			startSlide = this.transform.localRotation;
-			endSlide = new Quaternion(startSlide.x, startSlide.y, startSlide.z + sd, startSlide.w);
+			endSlide = startSlide * Quaternion.Euler(0f, 0f, sd);
 			w.PlayEffect();
 			// The turn rate and skid length are random each time, so two skids on the same water
 			// differ.

@@ -92,10 +92,12 @@ namespace SelvaTec.Obstacle
     }
 
     /// <summary>
-    /// Returns the crab to its first local position and sets the state for its move mode.
+    /// Returns the crab to its first local position and sets the state for its move mode. A
+    /// delayed start still pending from Play is dropped.
     /// </summary>
     public void Init()
     {
+      StopCoroutine("PlayDelay");
       CrapAni.gameObject.transform.localPosition = CrapFirstPosition;
       if (CrapStart == CRAP_START.ALAWAY)
         isPlay = true;
