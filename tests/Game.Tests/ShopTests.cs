@@ -312,6 +312,7 @@ namespace Game.Tests
                 Assert.Equal(2, spawnedCoins(s) - before);
                 Assert.Contains("[ad] rewarded ad watched", s.Run("click adBtn"));
                 Assert.Contains("timer: 04:5", s.Run("texts"));
+                Assert.True(s.IsActive("gdManager/uiManager/gaugeBase"));
                 TimeSpan boost = DateTime.Parse(pref(s, "REWARD_TIME"), CultureInfo.InvariantCulture) - DateTime.Now;
                 Assert.InRange(boost.TotalMinutes, 4.9, 5);
                 before = spawnedCoins(s);

@@ -166,13 +166,14 @@ namespace SelvaTec.Component
                 PlayerDataManager.Instance.Save();
                 toCoin = currentCoin + addCoin;
                 // The loop can stop short of toCoin: adding 250 from 1000 with unit 100 shows
-                // 1000, 1100, 1200 and never 1250.
+                // 1000, 1100, 1200, so the new balance is shown after it.
                 for (int i = currentCoin; i <= toCoin; i += unit)
                 {
                     UpdateView(i);
                     sound.Play();
                     yield return new WaitForSeconds(0.01f);
                 }
+                UpdateView(toCoin);
             }
             else
             {
@@ -185,16 +186,16 @@ namespace SelvaTec.Component
                     sound.Play();
                     yield return new WaitForSeconds(0.01f);
                 }
+                UpdateView(toCoin);
             }
         }
 
         //뷰 갱신
-        public void UpdateView(int c = 0)
+        public void UpdateView(int c = -1)
         {
             string num = c.ToString();
-            // Zero means "read the stored balance", so an explicit 0 cannot be shown this way and
-            // falls back to the real total.
-            if (c == 0) {
+            // A negative value (the default) means "read the stored balance".
+            if (c < 0) {
 				num = PlayerDataManager.Instance.Coin.ToString();
             }
 			

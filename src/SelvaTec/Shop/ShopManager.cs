@@ -179,11 +179,13 @@ namespace SelvaTec.Shop
 
 		/// <summary>
 		/// Unlocks the car just drawn, then goes straight back into the box screen via ClearScreen
-		/// without resetting to the shop list.
+		/// without resetting to the shop list. ExtractBonus is cleared first, as the next box is
+		/// paid.
 		/// </summary>
 		private void UiManager_OnExtractOnceMoreEvent (string cm)
 		{
 			setUnlock (cm);
+			ExtractBonus = null;
 			ClearScreen ();
 		}
 

@@ -169,6 +169,7 @@ namespace SelvaTec.Shop.UI
             boostTotalTime = min * 60 * 1000;
             boostEndTime = t;
             gauge.offsetMax = new Vector2(gaugeWidth, gauge.offsetMax.y);
+            gaugeBase.SetActive(true);
             boostRun = true;
         }
 
@@ -182,9 +183,8 @@ namespace SelvaTec.Shop.UI
             if (PlayTimeView != null)
             {
                 TimeSpan ts = TimeSpan.FromSeconds(t);
-                // Hours are not wrapped at days, so 90061 seconds shows 01:01:01 and the day is
-                // dropped.
-                PlayTimeView.text = String.Format("{0:00}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds);
+                // Hours count on past a day, so 90061 seconds shows 25:01:01.
+                PlayTimeView.text = String.Format("{0:00}:{1:00}:{2:00}", (int)ts.TotalHours, ts.Minutes, ts.Seconds);
             }
         }
 

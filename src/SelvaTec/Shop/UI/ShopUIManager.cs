@@ -586,7 +586,7 @@ namespace SelvaTec.Shop.UI
         /// <summary>
         /// The prize is on screen: shows the result buttons. "One more" is offered only after a
         /// paid car box and while another 500 can be paid; ShopManager opens the next box without
-        /// a check of its own, and a bonus box would repeat its bonus.
+        /// a check of its own.
         /// </summary>
         public void SetBoxCompleteState()
         {

@@ -52,7 +52,7 @@ namespace SelvaTec.Stage.UI
             this.rewardManager.OnRewardEvent += RewardManager_OnRewardEvent;
             this.rewardManager.OnRewardFailEvent += RewardManager_OnRewardFailEvent;
             // Refreshes the gold display without adding coins.
-            this.goldManager.UpdateView(0);
+            this.goldManager.UpdateView();
         }
 
         private void RewardManager_OnRewardFailEvent()
