@@ -215,7 +215,8 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
     public void OnEndDrag(PointerEventData data)
     {
 
-        if (scrollRect.horizontal)
+        // An empty panel has no page to snap to.
+        if (scrollRect.horizontal && scrollPositions.Count > 0)
         {
             Vector3 distance = startDrag - selectedInventoryPanel.localPosition;
             float mag = distance.magnitude;

@@ -67,14 +67,16 @@ public class MapItemManager : MonoBehaviour {
 
     private void ADProc()
     {
-        // A handler is added on every ad request and never removed, so repeated requests stack
-        // handlers.
+        // One handler at a time: it is removed before it is added, on the ad's result and when
+        // this object is destroyed, so no other ad's result reaches it.
+        RewardADManager.Instance.OnAdResultEvent -= Instance_OnAdResultEvent;
         RewardADManager.Instance.OnAdResultEvent += new RewardADManager.ADManagerDelegate(Instance_OnAdResultEvent);
         RewardADManager.Instance.ShowRewardedAd(RewardADManager.ADTYPE.RESULT_BONUS);
     }
 
     void Instance_OnAdResultEvent(ADState.STATE state)
     {
+        RewardADManager.Instance.OnAdResultEvent -= Instance_OnAdResultEvent;
         switch (state)
         {
             case ADState.STATE.FINISH:
@@ -84,5 +86,8 @@ public class MapItemManager : MonoBehaviour {
         DisplayItem();
     }
 
-
+    void OnDestroy()
+    {
+        RewardADManager.Instance.OnAdResultEvent -= Instance_OnAdResultEvent;
+    }
 }

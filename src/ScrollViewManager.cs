@@ -264,7 +264,7 @@ public class ScrollViewManager : MonoBehaviour {
 					int nextIndex  =  FindCurrentItemIndex(currentX);
 					selectedIndex = nextIndex;
 
-					scrollTarget = itemPos[nextIndex];
+					scrollTarget = new Vector3 (itemPos[nextIndex].x,0,0);
 					scroll = true;
 				}
 				startPos = Vector3.zero;

@@ -82,6 +82,7 @@ public class SpriteLoader : MonoBehaviour {
 		} else {
 			Debug.Log("아바타 에러 : " + www.error);
 		}
+		www.Dispose();
 	}
 
 	public void SetEmotionVisible(bool isShow) {

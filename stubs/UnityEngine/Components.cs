@@ -235,7 +235,7 @@ namespace UnityEngine
     /// The download: the stand-in reaches no network; only a local file (a path or a file:// URL)
     /// loads, anything else ends with an error.
     /// </summary>
-    public class WWW
+    public class WWW : System.IDisposable
     {
         public readonly string error;
         public readonly Texture2D texture;
@@ -250,6 +250,11 @@ namespace UnityEngine
             }
             else
                 error = "cannot load '" + url + "': the stand-in reaches no network";
+        }
+
+        /// <summary>Nothing native is held here to release.</summary>
+        public void Dispose()
+        {
         }
     }
 }

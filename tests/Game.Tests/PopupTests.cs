@@ -85,6 +85,16 @@ namespace Game.Tests
                 Assert.Contains("[ad] rewarded ad watched", s.Run("click mapItemManager"));
                 Assert.Equal(3, (int)StageTests.PlayerData(s).MapItemCount);
                 Assert.False(s.IsActive("mapItemManager/adView"));
+
+                // A later ad, the clear's bonus, leaves the map items as they are.
+                s.Run("click mapItemManager");
+                StageTests.WaitFor(s, "READY", 6f);
+                StageTests.Pull(s, 200);
+                s.Run("trigger Car1(Clone) Score80");
+                StageTests.WaitFor(s, "RESULT");
+                s.SetStatic("SelvaTec.Common.CommonState", "adRewardType", "COINx2");
+                Assert.Contains("[ad] rewarded ad watched", s.Run("wait 1", "click RewardBtn", "wait 2"));
+                Assert.Equal(2, (int)StageTests.PlayerData(s).MapItemCount);
             }
         }
 
