@@ -131,6 +131,20 @@ namespace Game.Tests
         #endregion
 
         #region Race
+        /// <summary>From the lobby, a friendly race on MultiStage2 that a creates and wins, to the result buttons.</summary>
+        private static void FriendlyRaceToResults(GameSession a, GameSession b, GameSession[] p)
+        {
+            ToLobby(a);
+            ToLobby(b, "Car2");
+            Set(a, "PlayGames.Room", "StartGraceSeconds", 0f);
+            a.Run("click FriendCreateBtn", "click MultiStage2", "click stageManager/startBtn");
+            b.Run("click FriendJoinBtn");
+            Until(() => Counted(a) && Counted(b), p);
+            a.Run("mouse 360 600 down", "mouse 360 400 move", "mouse 360 400 up", "trigger Car1(Clone) Score100");
+            Until(() => Results(a) && Results(b), p);
+            Until(() => Shown(a, "newGameBtn") && Shown(b, "friendBtn"), p);
+        }
+
         [Fact]
         public void Ranked1on1RaceFromTheLobbyToResultsOnBoth()
         {
@@ -233,18 +247,9 @@ namespace Game.Tests
             GameSession a = p[0], b = p[1];
             try
             {
-                ToLobby(a);
-                ToLobby(b, "Car2");
-                Set(a, "PlayGames.Room", "StartGraceSeconds", 0f);
-                a.Run("click FriendCreateBtn", "click MultiStage2", "click stageManager/startBtn");
-                b.Run("click FriendJoinBtn");
-                Until(() => Counted(a) && Counted(b), p);
+                FriendlyRaceToResults(a, b, p);
                 Assert.True((bool)a.Static(State, "IsHost"));
                 Assert.Contains("MultiStage2", b.Run("scene"));
-
-                a.Run("mouse 360 600 down", "mouse 360 400 move", "mouse 360 400 up", "trigger Car1(Clone) Score100");
-                Until(() => Results(a) && Results(b), p);
-                Until(() => Shown(a, "newGameBtn") && Shown(b, "friendBtn"), p);
                 Assert.Equal("재대결", Text(a, "NewGameText"));
                 Assert.False(b.IsActive("newGameBtn"));
                 Assert.Equal("방장이 다음 게임을 준비하고 있습니다.", Text(b, "resultManager/message"));
@@ -274,14 +279,7 @@ namespace Game.Tests
             GameSession a = p[0], b = p[1];
             try
             {
-                ToLobby(a);
-                ToLobby(b, "Car2");
-                Set(a, "PlayGames.Room", "StartGraceSeconds", 0f);
-                a.Run("click FriendCreateBtn", "click MultiStage2", "click stageManager/startBtn");
-                b.Run("click FriendJoinBtn");
-                Until(() => Counted(a) && Counted(b), p);
-                a.Run("mouse 360 600 down", "mouse 360 400 move", "mouse 360 400 up", "trigger Car1(Clone) Score100");
-                Until(() => Shown(a, "newGameBtn") && Shown(b, "friendBtn"), p);
+                FriendlyRaceToResults(a, b, p);
 
                 // The host starts the rematch and then runs no more.
                 a.Run("click newGameBtn");
