@@ -138,13 +138,13 @@ namespace SelvaTec.Director{
 
 			if (!CommonState.SetScreen) {
 				CommonState.SetScreen = true;
-				float a = 2f / 3f;
-				float b = 0.75f;
-				float c = 0.6f;
-				float d = 5f / 8f;
-				float e = (float)Screen.width / (float)Screen.height;
-				if (e / a == 1f || e / b == 1f || e / c == 1f) {
-				} else if (e / d == 1f) {
+				float ratio2x3 = 2f / 3f;
+				float ratio3x4 = 0.75f;
+				float ratio3x5 = 0.6f;
+				float ratio5x8 = 5f / 8f;
+				float screenRatio = (float)Screen.width / (float)Screen.height;
+				if (screenRatio / ratio2x3 == 1f || screenRatio / ratio3x4 == 1f || screenRatio / ratio3x5 == 1f) {
+				} else if (screenRatio / ratio5x8 == 1f) {
 					Screen.SetResolution (800, 1280, true);
 					Debug.Log ("10:16");
 				} else {

@@ -265,7 +265,7 @@ namespace SelvaTec.Director
 
             carManager.LoadBump();
 
-            setDistance(mainCam.transform.position);            
+            getDistance(mainCam.transform.position);            
         }
 
         private void CamDirector_OnLastMoveCompleteEvent()
@@ -565,7 +565,7 @@ namespace SelvaTec.Director
             }
         }
 
-        protected float setDistance(Vector3 p)
+        protected float getDistance(Vector3 p)
         {
             Vector3 carPos = new Vector3(p.x, p.y, 0);
 

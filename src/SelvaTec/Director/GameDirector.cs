@@ -648,9 +648,9 @@ namespace SelvaTec.Director {
                     break;
             }
 
-            string aChapterClear = PlayerDataManager.Instance.AddStageClear(snum);
+            string rewardModel = PlayerDataManager.Instance.AddStageClear(snum);
             // A non-empty result from AddStageClear turns off the ad option on the result screen.
-            if (aChapterClear != null && !string.Empty.Equals(aChapterClear)) {
+            if (rewardModel != null && !string.Empty.Equals(rewardModel)) {
                 adable = false;
             }
             
@@ -996,9 +996,9 @@ namespace SelvaTec.Director {
                 GameObject nCar = (GameObject) Instantiate(car);
                 nCar.transform.SetParent(CarContainer.transform, false);
                 nCar.transform.localScale = new Vector3(1, 1, 1);
-                CarManager carManager = nCar.GetComponent<CarManager>();
-                carManager.Init();
-                carManager.SetAnimation(CarManager.CAR_ANI.RUNNING);
+                CarManager rewardCarManager = nCar.GetComponent<CarManager>();
+                rewardCarManager.Init();
+                rewardCarManager.SetAnimation(CarManager.CAR_ANI.RUNNING);
 
                 ChapterClearView.SetActive(true);
                 uiManager.SetClearViewVisible(false);
@@ -1162,7 +1162,7 @@ namespace SelvaTec.Director {
         }
 
         private void UpdateDistance(Vector3 p) {
-            float dist = setDistance(p);
+            float dist = getDistance(p);
             uiManager.DisplayDistance(dist);
         }
         
@@ -1175,7 +1175,7 @@ namespace SelvaTec.Director {
         /// current culture, so the format and the parse have to agree on the decimal separator.
         /// </summary>
         private float CurrentDistance(Vector3 p) {
-            float dist = setDistance(p);
+            float dist = getDistance(p);
             dist = float.Parse(string.Format("{0:F1}", dist));
             dist = Mathf.Ceil(dist);
             return dist;

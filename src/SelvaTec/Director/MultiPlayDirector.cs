@@ -140,17 +140,17 @@ namespace SelvaTec.Director
 						UserPlayData upd = list[i];
 
 						if(!res.Contains(upd.PlayerNumber)){
-							bool isMode = false;
+							bool isRanking = false;
 
 							if(upd.Distance == distance) {
 								if (upd.PlayTime < playTime) {
-									isMode = true;
+									isRanking = true;
 								}
 							} else if (upd.Distance < distance) {
-								isMode = true;
+								isRanking = true;
 							}
 
-							if(isMode){
+							if(isRanking){
 								playerNumber = upd.PlayerNumber;
 								distance = upd.Distance;
 								playTime = upd.PlayTime;

@@ -68,7 +68,7 @@ namespace SelvaTec.Director
         /// <summary>
         /// 시간 갱신 체크용 시간..
         /// </summary>
-        private float StartTimer = 0f;
+        private float startTime = 0f;
 
         /// <summary>
         /// 연결 상태
@@ -639,7 +639,7 @@ namespace SelvaTec.Director
             // must not reset the 5 second countdown.
             if (this.connectState == CommonData.CONNECT_STATE.NONE)
             {
-                this.StartTimer = Time.time;
+                this.startTime = Time.time;
 
                 connectState = CommonData.CONNECT_STATE.CONNECTING;
             }
@@ -653,7 +653,7 @@ namespace SelvaTec.Director
         {
             // The timer restarts at connect, so the 10 second wait is counted from this moment
             // rather than from the start of the search.
-            this.StartTimer = Time.time;
+            this.startTime = Time.time;
             connectState = CommonData.CONNECT_STATE.CONNECTED;
             CommonState.LapCount = 0;
             uiManager.SetLog("연결되었습니다. : " + b);
@@ -1207,32 +1207,32 @@ namespace SelvaTec.Director
             {
                 // Countdown limit in seconds: 5 while connecting, 10 once connected and waiting
                 // for the host election and numbering to finish.
-                int MAX_TIME_COUNT = 10;
+                int maxTimeCount = 10;
 
                 if (connectState == CommonData.CONNECT_STATE.CONNECTING)
                 {
-                    MAX_TIME_COUNT = 5;
+                    maxTimeCount = 5;
                 }
 
 
-                // Whole seconds since StartTimer, turned into a countdown: with a limit of 10 and
+                // Whole seconds since startTime, turned into a countdown: with a limit of 10 and
                 // 3.7 s gone, (int)3.7 = 3, so 10 - 3 = 7 is shown.
-                int _TimeCount = (int)(Time.time - StartTimer);
+                int timeCount = (int)(Time.time - startTime);
 
-                _TimeCount = MAX_TIME_COUNT - _TimeCount;
+                timeCount = maxTimeCount - timeCount;
 
                 switch (connectState)
                 {
                     case CommonData.CONNECT_STATE.CONNECTING:
-                        uiManager.UpdateConnectingTime(_TimeCount);
+                        uiManager.UpdateConnectingTime(timeCount);
                         break;
                     case CommonData.CONNECT_STATE.CONNECTED:
-                        uiManager.UpdateWaitTime(_TimeCount);
+                        uiManager.UpdateWaitTime(timeCount);
                         break;
                 }
 
                 //커넥트 실패..
-                if (_TimeCount <= 0)
+                if (timeCount <= 0)
                 {
                     connectState = CommonData.CONNECT_STATE.NONE;
                     GameServiceManager.Instance.Leave();

@@ -34,7 +34,7 @@ namespace SelvaTec.Director
 		/// starts the camera. The camera starts 2s in.
 		/// </summary>
 		IEnumerator startProc(){
-			float dis = setDistance (mainCam.transform.localPosition);
+			float dis = getDistance (mainCam.transform.localPosition);
 			uiManager.UpdateDistance (dis);
 			yield return new WaitForSeconds (0.5f);
 			//튜토리얼 레벨과 다름. 타이틀 표시 // 타이틀 로딩 
@@ -123,7 +123,7 @@ namespace SelvaTec.Director
 
 		protected override void Game_Intro ()
 		{
-			float dis = setDistance (mainCam.transform.localPosition);
+			float dis = getDistance (mainCam.transform.localPosition);
 			uiManager.UpdateDistance (dis);
 		}
 
@@ -132,20 +132,20 @@ namespace SelvaTec.Director
 			uiManager.SetGameViewVisible (true);
 			uiManager.SetGoldVisible (true);
 			// From here on, distance follows the car instead of the camera.
-			float cardis = setDistance (carManager.transform.localPosition);
+			float cardis = getDistance (carManager.transform.localPosition);
 			uiManager.UpdateDistance (cardis);
 		}
 
 		protected override void Game_Play ()
 		{
-			float cardis = setDistance (carManager.transform.localPosition);
+			float cardis = getDistance (carManager.transform.localPosition);
 			uiManager.UpdateDistance (cardis);
 		}
 
 		protected override void Game_Ready ()
 		{
 			
-			float cardis = setDistance (carManager.transform.localPosition);
+			float cardis = getDistance (carManager.transform.localPosition);
 			uiManager.UpdateDistance (cardis);
 		}
 
@@ -162,7 +162,7 @@ namespace SelvaTec.Director
 				// The state is set to RESULT before the result shows, so the back key then goes to
 				// the lobby.
 				CommonState.PlayState = CommonData.GAME_STATE.RESULT;
-				float dis = setDistance (carManager.transform.position);
+				float dis = getDistance (carManager.transform.position);
 				uiManager.ShowComplete (dis);
 				ShowAd ();
 			}
