@@ -51,12 +51,12 @@ namespace SelvaTec.Director{
 				// line throws.
 				GameObject uiView = GameObject.Find("UIView").gameObject;
 				GameObject alertObj = (GameObject)Resources.Load("Common/AlertView");
-				GameObject tempAlert = (GameObject)Instantiate(alertObj);
+				GameObject tempAlert = Instantiate(alertObj);
 				RectTransform alertRect = tempAlert.GetComponent<RectTransform>();
 				alertRect.SetParent(uiView.transform, false);
 
 				GameObject loaderObj = (GameObject)Resources.Load("Common/Loader");
-				GameObject tempObj = (GameObject)Instantiate(loaderObj);
+				GameObject tempObj = Instantiate(loaderObj);
 				RectTransform loaderRec = tempObj.GetComponent<RectTransform> ();
 
 
@@ -71,7 +71,7 @@ namespace SelvaTec.Director{
 
 
 				GameObject effectObj = (GameObject)Resources.Load("Common/EffectSoundPool");
-				GameObject temEffectObj = (GameObject)Instantiate(effectObj);
+				Instantiate(effectObj);
 
 				loaderManager = tempObj.GetComponent<LoaderManager>();
 				// OnLoadComplete can only fire when UseLoader was set, because only then is this

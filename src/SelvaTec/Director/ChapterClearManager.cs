@@ -10,10 +10,6 @@ namespace SelvaTec.Director
     {
         public GameObject CarContainer;
 
-        public ChapterClearManager()
-        {
-        }
-
         public void Show(CommonData.STAGE_STYLE stageStyle)
         {
 

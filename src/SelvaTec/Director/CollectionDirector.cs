@@ -9,14 +9,6 @@ namespace SelvaTec.Director
         public CollectionManager collectionManager;
         public GoldDriveManager gdManager;
         
-        /// <summary>
-        /// Calls the BaseDirector constructor with no added setup.
-        /// </summary>
-        public CollectionDirector()
-        : base()
-        {    
-        }
-
         protected override void FirstRun()
         {
         }

@@ -33,10 +33,6 @@ namespace SelvaTec.Director
 
         private bool playReadyCount = true;
 
-        protected GameBaseDirector()
-        {    
-        }
-        
         /// <summary>
         /// Resets the stage for a new try: obstacles, coins, tires, counters and the gauge are
         /// cleared, and the car goes back to the start line. It needs loadGame to have filled the
@@ -368,7 +364,7 @@ namespace SelvaTec.Director
 
             GameObject car = Resources.Load<GameObject>(carPath);
 
-            GameObject createCar = Instantiate(car) as GameObject;
+            GameObject createCar = Instantiate(car);
 
             string parentName = string.Empty;
             switch(CommonState.Game)
@@ -430,7 +426,7 @@ namespace SelvaTec.Director
 
             GameObject car = Resources.Load<GameObject>(carPath);
 
-            GameObject createCar = Instantiate(car) as GameObject;
+            GameObject createCar = Instantiate(car);
             string parentName = string.Empty;
 
             switch (CommonState.Game)

@@ -75,8 +75,6 @@ namespace SelvaTec.Director {
         }
 
         private void initDirector() {
-            CommonStage stage = CommonStage.Instance;
-
             uiManager.OnControllerDownEvent += UiManager_OnControllerDownEvent;
             uiManager.OnControllerUpEvent += UiManager_OnControllerUpEvent;
             uiManager.OnGoCollectionEvent += UiManager_OnGoCollectionEvent;
@@ -992,8 +990,8 @@ namespace SelvaTec.Director {
 
                 Debug.Log("보상 차 : " + carPath);
 
-                GameObject car = (GameObject) Resources.Load<GameObject>(carPath);
-                GameObject nCar = (GameObject) Instantiate(car);
+                GameObject car = Resources.Load<GameObject>(carPath);
+                GameObject nCar = Instantiate(car);
                 nCar.transform.SetParent(CarContainer.transform, false);
                 nCar.transform.localScale = new Vector3(1, 1, 1);
                 CarManager rewardCarManager = nCar.GetComponent<CarManager>();

@@ -574,7 +574,7 @@ namespace SelvaTec.Director
 				CarManager cm = cObj.GetComponent<CarManager> ();
 				cm.Init ();
 				cm.LoadBump ();
-				cm.SetMultiPlayer (true);;
+				cm.SetMultiPlayer (true);
 				cObj.transform.position = new Vector3(initX, 100, cObj.transform.position.z);
 				playerList.Add (npd.ID, cm);
 
@@ -744,8 +744,6 @@ namespace SelvaTec.Director
 
 		private float getDistance(GameObject o)
 		{
-			float distance = float.PositiveInfinity;
-
             Vector3 target1 = Vector3.zero;
             Vector3 target2 = Vector3.zero;
 
@@ -760,9 +758,7 @@ namespace SelvaTec.Director
 				break;
 			}
 
-            distance = Vector3.Distance(target1, target2) * 0.1f;
-
-            return distance;
+            return Vector3.Distance(target1, target2) * 0.1f;
 		}
 
 		private void CarManager_OnChargeGague ()

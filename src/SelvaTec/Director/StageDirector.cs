@@ -79,7 +79,7 @@ namespace SelvaTec.Director
                         // Locked items are subscribed too; GameStart decides what a tap on them
                         // does.
                         item.OnItemSelectedEvent += this.SItem_OnItemSelectedEvent;
-                        SelvaTec.Common.Data.Stage stage = SelvaTec.Common.CommonStage.Instance.GetSingleStage(si);
+                        SelvaTec.Common.Data.Stage stage = CommonStage.Instance.GetSingleStage(si);
                         // A missing stage is shown locked, the same as a stage that is not
                         // unlocked.
                         if (stage != null && stage.IsUnlock)
@@ -132,7 +132,7 @@ namespace SelvaTec.Director
             if (stage.IsUnlock)
             {
                 // The front ad is shown before the stage scene starts loading.
-                if ((SelvaTec.Common.CommonState.StageAdvertie()))
+                if (CommonState.StageAdvertie())
                 {
                     this.ShowFrontAd();
                 }
