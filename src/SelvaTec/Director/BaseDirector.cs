@@ -463,7 +463,7 @@ namespace SelvaTec.Director{
 			CloudData cData = new CloudData ();
 			// Existing cloud saves are looked up under this fixed key. Renaming it would leave
 			// them unreachable.
-			GameServiceManager.Instance.SaveToCloud ("STOP_MINICARS_CLOUD_DATA", cData.LoadData ());
+			GameServiceManager.Instance.SaveToCloud (CommonData.CLOUD_NAME, cData.LoadData ());
 		}
 
 

@@ -352,7 +352,7 @@ namespace SelvaTec.Director
         {
             string carPath = string.Empty;
 
-            // A TestCar other than NO overrides the player's chosen car.
+            // A TestCar other than None overrides the player's chosen car.
             if (CommonState.TestCar != CommonData.CAR_MODEL.None)
             {
                 carPath = string.Format("Car/{0}", CommonState.TestCar);

@@ -94,8 +94,8 @@ namespace SelvaTec.Director
                     }
                     else
                     {
-                        // Only the lowercase "car" prefix is changed to the "Car" key form, so
-                        // "car12" is saved as "Car12"; any other segment is stored as it stands.
+                        // Every lowercase "car" is changed to the "Car" key form, so "car12" is
+                        // saved as "Car12".
                         item = item.Replace("car", "Car");
                         PlayerDataManager.Instance.SetPurchase(item, CommonData.PurchaseType.IN_APP);
                     }
@@ -315,7 +315,7 @@ namespace SelvaTec.Director
 
         public void OnLoad()
         {
-            GameServiceManager.Instance.LoadFromCloud("STOP_MINICARS_CLOUD_DATA");
+            GameServiceManager.Instance.LoadFromCloud(CommonData.CLOUD_NAME);
         }
 
         /// <summary>
