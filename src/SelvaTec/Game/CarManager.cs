@@ -408,7 +408,7 @@ namespace SelvaTec.Game
 
 		private Quaternion startSlide = new Quaternion();
 		private Quaternion endSlide = new Quaternion();
-		private Vector3 lastObj;
+		private Vector3 lastBumpPos;
 
 		//decelerate
 		private float DecelerateSpeed = 10f;
@@ -1313,7 +1313,7 @@ namespace SelvaTec.Game
 						loss = loss * DEFENSE - loss;
 						CommonState.Gauge += loss;
 	
-						lastObj = col.gameObject.transform.position;
+						lastBumpPos = col.gameObject.transform.position;
 						playBumpEffect(col.gameObject);
 					}else{
 						float loss = multiGauge * 0.05f;
@@ -1346,11 +1346,11 @@ namespace SelvaTec.Game
 
 			if(obj != null)
 			{
-				Vector3 to = new Vector3(transform.position.x, transform.position.y, 0f);
-				Vector3 from = new Vector3(obj.transform.position.x, obj.transform.position.y, 0f);
+				Vector3 carPos = new Vector3(transform.position.x, transform.position.y, 0f);
+				Vector3 obstaclePos = new Vector3(obj.transform.position.x, obj.transform.position.y, 0f);
 				// Shows the effect 30% of the way from the car toward the obstacle. With no
 				// obstacle (landing) it appears at the car.
-				Vector3 mp = Vector3.Lerp(to, from, 0.3f);
+				Vector3 mp = Vector3.Lerp(carPos, obstaclePos, 0.3f);
 
 				bumpAni.gameObject.transform.position = mp;
 			}else{

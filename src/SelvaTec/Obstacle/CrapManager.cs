@@ -57,7 +57,7 @@ namespace SelvaTec.Obstacle
     { 
       isPlay = false;
       yield return new WaitForSeconds(StartDelay);
-      MoveCrap ();
+      StartMove ();
     }
 
     /// <summary>
@@ -70,7 +70,7 @@ namespace SelvaTec.Obstacle
         if (StartDelay != 0)
           StartCoroutine("PlayDelay");
         else
-          MoveCrap();
+          StartMove();
       }
     }
 
@@ -78,7 +78,7 @@ namespace SelvaTec.Obstacle
     /// Plays the run animation only when a move is pending. Idle states still get isPlay set but
     /// Update does not move them.
     /// </summary>
-    void MoveCrap()
+    void StartMove()
     {
       switch (CrapTarget)
       {
@@ -114,7 +114,7 @@ namespace SelvaTec.Obstacle
           break;
         case CRAP_MOVE.TARGET:
         case CRAP_MOVE.REPEAT:
-          // Crabs that start at once run immediately. The others begin running in MoveCrap.
+          // Crabs that start at once run immediately. The others begin running in StartMove.
           if (CrapStart == CRAP_START.ALAWAY)
             MoveCrab();
 
