@@ -162,8 +162,7 @@ namespace SelvaTec.Game
 			float m = CommonData.GAS_MAX - CommonData.GAS_MIN;
 			// Mirrors UpdateFuel, so GAS_MILEAGE == GAS_MIN reads as 1 and GAS_MAX reads as 0.
 			float v = m - (GAS_MILEAGE - CommonData.GAS_MIN);
-			float conunt = v / m;
-			return conunt;
+			return v / m;
 		}
 
 		public void InitMaxSpeed()
@@ -301,7 +300,7 @@ namespace SelvaTec.Game
 		public void LoadBump()
 		{
 			GameObject obj = Resources.Load<GameObject>("SpineAni/Bump/BumpEffect");
-			GameObject b = Instantiate(obj) as GameObject;
+			GameObject b = Instantiate(obj);
 			bumpAni = b.GetComponent <SkeletonAnimation>();
 		}
 
@@ -349,7 +348,7 @@ namespace SelvaTec.Game
 
 			//Bump
 			GameObject obj = Resources.Load<GameObject>("SpineAni/Bump/BumpEffect");
-			GameObject b = Instantiate(obj) as GameObject;
+			GameObject b = Instantiate(obj);
 			bumpAni = b.GetComponent <SkeletonAnimation>();
 
 
@@ -738,7 +737,6 @@ namespace SelvaTec.Game
 												transform.Rotate(Vector3.forward * ((speed * -HANDLING) * Time.fixedDeltaTime));
 											}
 										}else{
-											Quaternion q = Quaternion.Lerp(startSlide, endSlide, 0.01f * Time.fixedDeltaTime);
 											carBody.transform.rotation = Quaternion.Slerp(carBody.transform.rotation, endSlide, slideRotateSpeed * Time.fixedDeltaTime);
 										
 											if(Time.time - startSlideTime > slidePlayTime)
@@ -1017,7 +1015,7 @@ namespace SelvaTec.Game
 					readySound.Stop();
 					carStart();
 				}else{
-					pushPos = Vector3.zero;
+					pushPos = Vector2.zero;
 
 					CommonState.Gauge = 0f;
 					drawGauge();
@@ -1297,7 +1295,7 @@ namespace SelvaTec.Game
 			}
 			else
 			{
-				// Any untagged contact counts as a bump, except while falling into a hole.
+				// Any contact with another tag counts as a bump, except while falling into a hole.
 				if(CommonState.PlayState != CommonData.GAME_STATE.HOLE_END)
 				{
 					if(isMultiCar == false)

@@ -118,7 +118,7 @@ namespace SelvaTec.Obstacle
           // Setting isPay first stops a double payout. Clearing carObj stops the pull.
           isPay = true;
           carObj = null;
-          var ani_name = CommonState.CoinAniName();
+          CommonState.CoinAniName();
           CoinAni.SetInteger("Running", CommonState.CoinAniIndex);
 
           if (OnPayEvent != null) 

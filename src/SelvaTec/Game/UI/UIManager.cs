@@ -511,8 +511,8 @@ namespace SelvaTec.Game.UI
         }
 
         /// <summary>
-        /// Resets the tire display before raising the retry event, so tires are full again when the
-        /// stage restarts.
+        /// Resets the tire display before raising the retry event, so no tire shows as collected
+        /// when the stage restarts.
         /// </summary>
         void StopPopupManager_OnRetryEvent()
         {
@@ -815,13 +815,12 @@ namespace SelvaTec.Game.UI
 
         /// <summary>
         /// Coins added depend only on the multiplier: 2 adds 100 and 4 adds 400. Any other value
-        /// animates 0. The balance read from the popup is not used in the sum.
+        /// animates 0.
         /// </summary>
         public void ADRewardDoubleCoin(int times)
         {
             clearPopupManager.SetReward(false);
             clearPopupManager.SetDoubleCoin(times);
-            int balance = clearPopupManager.GotCoin;
             int addCoin = 0;
             switch (times)
             {

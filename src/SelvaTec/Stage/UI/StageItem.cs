@@ -7,7 +7,7 @@ namespace SelvaTec.Stage.UI
     /// <summary>
     /// One stage button; it fires its StageName on pointer down, not on release.
     /// </summary>
-    public class StageItem : MonoBehaviour, IEventSystemHandler, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
+    public class StageItem : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
     {
         public delegate void StageItemDelegate(string stageName);
         public event StageItemDelegate OnItemSelectedEvent;

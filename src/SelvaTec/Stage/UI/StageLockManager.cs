@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using SelvaTec.Common;
 
 namespace SelvaTec.Stage.UI
 {
@@ -22,8 +23,8 @@ namespace SelvaTec.Stage.UI
             // Without a LockView assigned, this does nothing.
             if(this.LockView != null)
             {
-                int currentStar = SelvaTec.Common.CommonStage.Instance.StarCount;
-                if (SelvaTec.Common.CommonStage.Instance.IsSingleUnlock(this.StageIndex))
+                int currentStar = CommonStage.Instance.StarCount;
+                if (CommonStage.Instance.IsSingleUnlock(this.StageIndex))
                 {
                     this.LockView.SetActive(false);
                 }
@@ -42,7 +43,7 @@ namespace SelvaTec.Stage.UI
         {
             // The localized message must hold a {0} placeholder for the required star count.
             this.UnlockInfoText.text = string.Format(
-                SelvaTec.Common.CommonLanguage.Instance.Message(SelvaTec.Common.CommonLanguage.WORD.STAGE_UNLOCK_INFO), 
+                CommonLanguage.Instance.Message(CommonLanguage.WORD.STAGE_UNLOCK_INFO), 
                 this.UnlockStarCount);
         }
     }
