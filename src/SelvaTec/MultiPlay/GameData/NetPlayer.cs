@@ -85,8 +85,8 @@ namespace SelvaTec.MultiPlay.GameData {
         /// </summary>
         public void SetHost(int idx) {
             if (idx != -1) {
-                NetPlayerData myData = this.dataList[idx];
-                myData.IsHost = true;
+                NetPlayerData hostData = this.dataList[idx];
+                hostData.IsHost = true;
             }
         }
 
@@ -98,16 +98,16 @@ namespace SelvaTec.MultiPlay.GameData {
         /// </summary>
         public bool CheckHost(int myNumber) {
             bool isHost = false;
-            int myMinNum = 999;
+            int minNumber = 999;
             int idx = -1;
             for (int i = 0, iMax = this.idList.Count; i < iMax; ++i) {
                 NetPlayerData npd = dataList[i];
-                if (!npd.Disconnect && npd.Number < myMinNum) {
-                    myMinNum = npd.Number;
+                if (!npd.Disconnect && npd.Number < minNumber) {
+                    minNumber = npd.Number;
                     idx = i;
                 }
             }
-            if (myNumber < myMinNum) {
+            if (myNumber < minNumber) {
                 isHost = true;
             }
             SetHost(idx);

@@ -176,13 +176,13 @@ namespace SelvaTec.MultiPlay.UI {
         /// </summary>
         public void UpdateRPRank(List<RPResultData> list) {
             if (list != null) {
-                RPResultItem cItem = null;
+                RPResultItem prevItem = null;
                 for (int i = 0, iMax = list.Count; i < iMax; ++i) {
                     RPResultData data = list[i];
                     if (i < this.RPItemList.Length) {
                         RPResultItem item = this.RPItemList[i];
-                        this.SetRPItem(i, item, cItem, data);
-                        cItem = item;
+                        this.SetRPItem(i, item, prevItem, data);
+                        prevItem = item;
                     }
                 }
             }
