@@ -156,11 +156,11 @@ namespace SelvaTec.Component
         }
 
         //숫자를 1개씩 증가
-        private IEnumerator CoinUpdatePlay(int addCoin,bool Add,int unit)
+        private IEnumerator CoinUpdatePlay(int addCoin,bool isAdd,int unit)
         {
             int currentCoin = PlayerDataManager.Instance.Coin;
             int toCoin = 0;
-            if (Add)
+            if (isAdd)
             {
                 PlayerDataManager.Instance.AddCoin(addCoin);
                 PlayerDataManager.Instance.Save();

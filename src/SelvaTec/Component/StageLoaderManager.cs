@@ -10,14 +10,14 @@ namespace SelvaTec.Component
     {
         public Animator ani;
 
-        private string LoadScene;
+        private string sceneName;
 
         public void Load(string scene)
         {
 
             Debug.Log("로딩.. : "+scene);
             gameObject.SetActive(true);
-            LoadScene = scene;
+            sceneName = scene;
             ani.Play("LoadCarFadeIn");
         }
 
@@ -28,12 +28,12 @@ namespace SelvaTec.Component
         }
 
         /// <summary>
-        /// Called by an animation event at the end of the fade-in; LoadScene must already be set by
+        /// Called by an animation event at the end of the fade-in; sceneName must already be set by
         /// Load.
         /// </summary>
         public void OnFadeInComplete()
         {
-            SceneManager.LoadScene(LoadScene);
+            SceneManager.LoadScene(sceneName);
         }
 
         public void OnFadeOutComplete()

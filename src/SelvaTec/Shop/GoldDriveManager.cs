@@ -41,7 +41,7 @@ namespace SelvaTec.Shop
         /// <summary>
         /// Gold added to the UI for each coin caught.
         /// </summary>
-        private const int coin = 2;
+        private const int COIN_GOLD = 2;
 
         public Camera mainCam;
         public GameObject[] backgroundEffect;
@@ -97,9 +97,9 @@ namespace SelvaTec.Shop
 
             // The booster end time is kept as a string in PlayerPrefs so it survives restarts; it
             // is written and parsed back in the invariant culture, whatever the device's culture.
-            string drive = PlayerPrefs.GetString("REWARD_TIME", init.ToString(CultureInfo.InvariantCulture));
-            Debug.Log("보상시간 : " + drive);
-            lastBoosterTime = Convert.ToDateTime(drive, CultureInfo.InvariantCulture);
+            string savedBoosterTime = PlayerPrefs.GetString("REWARD_TIME", init.ToString(CultureInfo.InvariantCulture));
+            Debug.Log("보상시간 : " + savedBoosterTime);
+            lastBoosterTime = Convert.ToDateTime(savedBoosterTime, CultureInfo.InvariantCulture);
             
 
             uiManager.Init();
@@ -155,8 +155,8 @@ namespace SelvaTec.Shop
                 for (int i = 0; i < 10; i++)
                 {
                     GameObject res = (GameObject)Resources.Load("Item/Coin");
-                    GameObject gc = (GameObject)Instantiate(res);
-                    Coin c = gc.GetComponent<Coin>();
+                    GameObject coinObj = (GameObject)Instantiate(res);
+                    Coin c = coinObj.GetComponent<Coin>();
                     c.transform.SetParent(gameObject.transform);
                     // Parks each coin at y 14, above the visible road, until it is spawned.
                     c.transform.localPosition = new Vector3(0, 14f, c.transform.localPosition.z);
@@ -203,8 +203,8 @@ namespace SelvaTec.Shop
             }
 
             GameObject resCar = (GameObject)Resources.Load ("Car/" + carModel);
-            GameObject gc2 = (GameObject)Instantiate (resCar);
-            carManager = gc2.GetComponent<CarManager> ();
+            GameObject carObj = (GameObject)Instantiate (resCar);
+            carManager = carObj.GetComponent<CarManager> ();
             carManager.IsSpecialSound = false;
             carManager.Init ();
 
@@ -433,7 +433,7 @@ namespace SelvaTec.Shop
         {
             EffectSoundManager.Instance.PlayCoin();
 
-            uiManager.AddCoin(coin);
+            uiManager.AddCoin(COIN_GOLD);
 
             // A caught coin leaves the run list at once so it stops being moved.
             if (runCoinList.Contains(c))

@@ -182,9 +182,9 @@ namespace SelvaTec.Shop
 		/// without resetting to the shop list. ExtractBonus is cleared first, as the next box is
 		/// paid.
 		/// </summary>
-		private void UiManager_OnExtractOnceMoreEvent (string cm)
+		private void UiManager_OnExtractOnceMoreEvent (string carModel)
 		{
-			setUnlock (cm);
+			setUnlock (carModel);
 			ExtractBonus = null;
 			ClearScreen ();
 		}
@@ -412,7 +412,7 @@ namespace SelvaTec.Shop
 		}
 		
 		private void UpdateCarCount(){
-			uiManager.SetCarIndex(PlayerDataManager.Instance.CarCount);
+			uiManager.SetCarCount(PlayerDataManager.Instance.CarCount);
 		}
 		#endregion
 		

@@ -87,8 +87,8 @@ namespace SelvaTec.Shop.UI
         void AdjumentUI()
         {
             RectTransform rt = goldManager.GetComponent<RectTransform>();
-            // Named width but holds the vertical extent, so the panel keeps its height when moved.
-            float width = rt.offsetMax.y - rt.offsetMin.y;
+            // The panel keeps its height when moved.
+            float height = rt.offsetMax.y - rt.offsetMin.y;
             float yValue = -285;
 
             // Without ads the panel moves up to -129; with ads it sits at -285.
@@ -97,7 +97,7 @@ namespace SelvaTec.Shop.UI
                 yValue = -129;
             }
             rt.offsetMin = new Vector2(rt.offsetMin.x, yValue);
-            rt.offsetMax = new Vector2(rt.offsetMax.x, yValue + width);
+            rt.offsetMax = new Vector2(rt.offsetMax.x, yValue + height);
 
         }
 

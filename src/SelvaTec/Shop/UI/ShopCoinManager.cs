@@ -28,15 +28,15 @@ namespace SelvaTec.Shop.UI
         /// </summary>
         public void DisplayCoin(int c)
         {
-            string ar = c.ToString();
+            string digits = c.ToString();
 
-            for (int i = 0, len = ar.Length; i < len; i++)
+            for (int i = 0, len = digits.Length; i < len; i++)
             {
                 // Digits beyond the number of image slots are silently dropped.
                 if (i < coinNums.Length)
                 {
                     Image numImage = coinNums[i];
-                    numImage.sprite = Resources.Load<Sprite>("Image/Number/Num_B_" + ar[i]);
+                    numImage.sprite = Resources.Load<Sprite>("Image/Number/Num_B_" + digits[i]);
                     numImage.SetNativeSize();
                     GameObject g = numImage.gameObject;
                     g.SetActive(true);
@@ -44,7 +44,7 @@ namespace SelvaTec.Shop.UI
             }
 
             // Numimage의 나머지 삭제
-            for (int i = ar.Length, len = coinNums.Length; i < len; i++)
+            for (int i = digits.Length, len = coinNums.Length; i < len; i++)
             {
                 Image numImage = coinNums[i];
                 GameObject g = numImage.gameObject;

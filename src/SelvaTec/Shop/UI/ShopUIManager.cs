@@ -120,7 +120,7 @@ namespace SelvaTec.Shop.UI
 
         private bool isADFree;
 
-        private int carIndex;
+        private int carCount;
         private int totalCarCount;
 
         // The car drawn from the current box; empty for a coin prize.
@@ -318,9 +318,9 @@ namespace SelvaTec.Shop.UI
         /// <summary>
         /// The number of cars owned, shown with the total as "owned/total".
         /// </summary>
-        public void SetCarIndex(int c)
+        public void SetCarCount(int c)
         {
-            carIndex = c;
+            carCount = c;
             updateCarCount();
         }
 
@@ -332,7 +332,7 @@ namespace SelvaTec.Shop.UI
 
         private void updateCarCount()
         {
-            carCountText.text = string.Format("{0}/{1}", carIndex, totalCarCount);
+            carCountText.text = string.Format("{0}/{1}", carCount, totalCarCount);
         }
         #endregion
 

@@ -60,11 +60,11 @@ namespace SelvaTec.Title.UI
 
             if(CommonState.EFFECTState)
             {
-                setBGMButton(effectIcon, true);
+                setSoundIcon(effectIcon, true);
             }
             else
             {
-                setBGMButton(effectIcon, false);
+                setSoundIcon(effectIcon, false);
             }
         }
 
@@ -76,12 +76,12 @@ namespace SelvaTec.Title.UI
             if(CommonState.BGMState)
             {
                 SoundManager.Instance.PlayLobbyBGM();
-                setBGMButton(bgmIcon, true);
+                setSoundIcon(bgmIcon, true);
             }
             else
             {
                 SoundManager.Instance.StopBGM();
-                setBGMButton(bgmIcon, false);
+                setSoundIcon(bgmIcon, false);
             }
         }
 
@@ -89,7 +89,7 @@ namespace SelvaTec.Title.UI
         /// Serves both icons. SetNativeSize resizes the Image to the loaded sprite, so the on and
         /// off sprites may differ in size.
         /// </summary>
-        void setBGMButton(Image icon, bool isActive)
+        void setSoundIcon(Image icon, bool isActive)
         {
             string path = "Image/Button/BT_soundon";
 
@@ -106,8 +106,8 @@ namespace SelvaTec.Title.UI
         {
             // Icons are refreshed from the stored state on every show, since that state can change
             // while the panel is hidden.
-            setBGMButton(bgmIcon, CommonState.BGMState);
-            setBGMButton(effectIcon, CommonState.EFFECTState);
+            setSoundIcon(bgmIcon, CommonState.BGMState);
+            setSoundIcon(effectIcon, CommonState.EFFECTState);
             gameObject.SetActive(true);
         }
 
