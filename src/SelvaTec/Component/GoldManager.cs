@@ -31,7 +31,6 @@ namespace SelvaTec.Component
 
         private void Start()
         {
-            RectTransform rect = GetComponent<RectTransform>();
             UpdateView(); // 최초갱신
         }
 
@@ -140,7 +139,7 @@ namespace SelvaTec.Component
 
         private IEnumerator CoinPayMultiplePlay(int idx, int startNumber,int endNumber)
         {
-            UnityEngine.UI.Image img = numbers[idx];
+            Image img = numbers[idx];
             for (int i = startNumber; i >= endNumber; i--)
             {
                 img.sprite = Resources.Load<Sprite>(string.Format("Image/Number/Num_B_{0}", i));

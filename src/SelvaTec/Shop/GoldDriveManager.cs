@@ -155,7 +155,7 @@ namespace SelvaTec.Shop
                 for (int i = 0; i < 10; i++)
                 {
                     GameObject res = (GameObject)Resources.Load("Item/Coin");
-                    GameObject coinObj = (GameObject)Instantiate(res);
+                    GameObject coinObj = Instantiate(res);
                     Coin c = coinObj.GetComponent<Coin>();
                     c.transform.SetParent(gameObject.transform);
                     // Parks each coin at y 14, above the visible road, until it is spawned.
@@ -203,7 +203,7 @@ namespace SelvaTec.Shop
             }
 
             GameObject resCar = (GameObject)Resources.Load ("Car/" + carModel);
-            GameObject carObj = (GameObject)Instantiate (resCar);
+            GameObject carObj = Instantiate (resCar);
             carManager = carObj.GetComponent<CarManager> ();
             carManager.IsSpecialSound = false;
             carManager.Init ();

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using SelvaTec.Common;
 using SelvaTec.Component;
-using SelvaTec.Shop.UI;
 using SelvaTec.Player;
 
 
