@@ -64,7 +64,7 @@ namespace SelvaTec.Shop
 		#region INIT
 		/// <summary>
 		/// Order matters: the box view is hidden and its events wired before the scroll items are
-		/// built, and initScrollItem must precede setBuyBoxActive so the selected car exists.
+		/// built.
 		/// </summary>
 		public void Init(){
 			setEffectPosition();

@@ -55,7 +55,7 @@ namespace SelvaTec.Title.UI
 
             // The same fixed key is used for save, load and save-time lookup; changing it in one
             // place would point them at different records.
-            GameServiceManager.Instance.SaveToCloud("STOP_MINICARS_CLOUD_DATA", cloudData.LoadData());
+            GameServiceManager.Instance.SaveToCloud(CommonData.CLOUD_NAME, cloudData.LoadData());
             AlertManager.Instance.Progress(CommonLanguage.Instance.Message(CommonLanguage.WORD.TITLE_CLOUD_SAVING), false, null);
         }
 
@@ -103,7 +103,7 @@ namespace SelvaTec.Title.UI
         {
             GameServiceManager.Instance.OnLoadCompleteEvent += Instance_OnLoadCompleteEvent;
             GameServiceManager.Instance.OnLoadErrorEvent += Instance_OnLoadErrorEvent;
-            GameServiceManager.Instance.LoadFromCloud("STOP_MINICARS_CLOUD_DATA");
+            GameServiceManager.Instance.LoadFromCloud(CommonData.CLOUD_NAME);
 
             AlertManager.Instance.Progress(CommonLanguage.Instance.Message(CommonLanguage.WORD.TITLE_CLOUD_LOADING), false, null);
         }
@@ -148,7 +148,7 @@ namespace SelvaTec.Title.UI
             GameServiceManager.Instance.OnCloudSaveTimeLoadEvent += Instance_OnCloudSaveTimeLoadEvent;
             GameServiceManager.Instance.OnCloudSaveTimeLoadFailEvent += Instance_OnCloudSaveTimeLoadFailEvent;
 
-            GameServiceManager.Instance.CloudSaveTime("STOP_MINICARS_CLOUD_DATA");
+            GameServiceManager.Instance.CloudSaveTime(CommonData.CLOUD_NAME);
         }
 
         private void Instance_OnCloudSaveTimeLoadFailEvent()
