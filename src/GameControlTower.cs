@@ -76,15 +76,15 @@ public class GameControlTower : MonoBehaviour
                     CommonState.TestCar = cm;
                 }
 
-                string name;
+                string sceneName;
                 UnityEngine.SceneManagement.Scene scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-                name = scene.name;
+                sceneName = scene.name;
 
                 // Scenes whose name contains "Stage" get their name from CommonStage; any other
                 // scene uses the inspector names, Korean unless the language is English.
-                if(name.IndexOf("Stage") != -1)
+                if(sceneName.IndexOf("Stage") != -1)
                 {
-                    CommonState.StageName = CommonStage.Instance.StageName(name);
+                    CommonState.StageName = CommonStage.Instance.StageName(sceneName);
                 }
                 else
                 {

@@ -20,8 +20,8 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
     List<Vector3> scrollPositions;
     ScrollRect scrollRect;
 
-    Vector3 verticalLerpTarget;
-    bool isLerpingVertical;
+    Vector3 lerpTarget;
+    bool isLerping;
 
     float scrollWidth;
 
@@ -50,7 +50,7 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
         scrollRect = gameObject.GetComponent<ScrollRect>();
         // Inertia is turned off so the panel stays where the drag ends and only the snap moves it.
         scrollRect.inertia = false;
-        isLerpingVertical = false;
+        isLerping = false;
         scrollPositions = new List<Vector3>();
         CalculateChildren();
         childRect = transform.GetChild(0).transform as RectTransform;
@@ -65,8 +65,8 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
     /// </summary>
     void setGuid()
     {
-        int cu = FindCurrentPageIndex();
-        if (cu == 0)
+        int currentPage = FindCurrentPageIndex();
+        if (currentPage == 0)
         {
             leftGuid.SetActive(false);
         }
@@ -74,7 +74,7 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
         {
             leftGuid.SetActive(true);
         }
-        if (cu == scrollPositions.Count - 1) {
+        if (currentPage == scrollPositions.Count - 1) {
             rightGuid.SetActive(false);
         }
         else
@@ -89,10 +89,10 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
         scrollPositions.Clear();
         if (selectedInventoryPanel.childCount > 0)
         {
-            int num = Mathf.CeilToInt((float)selectedInventoryPanel.childCount / (float)columnCount);
+            int pageCount = Mathf.CeilToInt((float)selectedInventoryPanel.childCount / (float)columnCount);
 
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < pageCount; i++)
             {
 
                 int ps = paddingAndSpacing;
@@ -112,14 +112,14 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
     {
         if (isInit)
         {
-            if (isLerpingVertical)
+            if (isLerping)
             {
                 // Eases about 7 times the remaining gap per second and stops once it is within 0.1
                 // units.
-                selectedInventoryPanel.localPosition = Vector3.Lerp(selectedInventoryPanel.localPosition, verticalLerpTarget, 7f * Time.deltaTime);
-                if (Vector3.Distance(selectedInventoryPanel.localPosition, verticalLerpTarget) < 0.1f)
+                selectedInventoryPanel.localPosition = Vector3.Lerp(selectedInventoryPanel.localPosition, lerpTarget, 7f * Time.deltaTime);
+                if (Vector3.Distance(selectedInventoryPanel.localPosition, lerpTarget) < 0.1f)
                 {
-                    isLerpingVertical = false;
+                    isLerping = false;
                 }
             }
             setGuid();
@@ -208,7 +208,7 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
 
     public void OnDrag(PointerEventData data)
     {
-        isLerpingVertical = false;
+        isLerping = false;
         setGuid();
     }
 
@@ -245,8 +245,8 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
                     }
                 }
             }
-            verticalLerpTarget = scrollPositions[pIndex];
-            isLerpingVertical = true;
+            lerpTarget = scrollPositions[pIndex];
+            isLerping = true;
         }
     }
 }

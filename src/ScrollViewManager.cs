@@ -103,12 +103,12 @@ public class ScrollViewManager : MonoBehaviour {
 			scrollTarget = new Vector3 (itemPos [itemIndex].x,0,0);
 			contentView.transform.localPosition = scrollTarget;
 			// Only items within 4 places of the target are shown, so far cars are never drawn.
-			int index = itemIndex-4;
+			int minIndex = itemIndex-4;
 			int maxIndex = itemIndex+4;
 			for(int i =0,len=itemList.Length;i<len;i++) {
 
 				SelvaTec.Shop.UI.ShopCarItem co = itemList[i];
-				if(i >= index && i <= maxIndex){
+				if(i >= minIndex && i <= maxIndex){
 					co.SetCarVisible(true);
 				} else {
 					co.SetCarVisible(false);

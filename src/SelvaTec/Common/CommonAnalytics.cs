@@ -25,7 +25,7 @@ namespace SelvaTec.Common
 		private const string	SINGLE_CAR			=	"SINGLE_CAR";
 		private const string	SINGLE_STAGE_PLAY_TIME =	"SINGLE_STAGE_PLAY_TIME";
 		private const string	SINGLE_GOT_COIN		=	"SINGLE_GOT_COIN";
-		private const string	SIGNLE_STAGE_CLEAR	=	"SINGLE_STAGE_CLEAR";
+		private const string	SINGLE_STAGE_CLEAR	=	"SINGLE_STAGE_CLEAR";
 
 		private const string	SHOP_STAY_TIME		=	"SHOP_STAY_TIME";
 		private const string	SHOP_IAP			=	"SHOP_IAP";
@@ -325,7 +325,7 @@ namespace SelvaTec.Common
 				{ SINGLE_CAR, carModel},
 				{ SINGLE_STAGE_PLAY_TIME, aTime},
 				{ SINGLE_GOT_COIN, coin},
-				{ SIGNLE_STAGE_CLEAR, clearResult.ToString()},
+				{ SINGLE_STAGE_CLEAR, clearResult.ToString()},
 			});
 		}
 

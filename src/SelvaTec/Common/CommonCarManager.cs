@@ -172,9 +172,9 @@ namespace SelvaTec.Common
 		{
 			string	result	= string.Empty;
 			
-			int	both	= Random.Range(0, carList.Count);
+			int	index	= Random.Range(0, carList.Count);
 			
-			result	= carList[both].Model;
+			result	= carList[index].Model;
 			
 			return result;
 		}
