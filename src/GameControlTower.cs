@@ -124,7 +124,7 @@ public class GameControlTower : MonoBehaviour
                 }
 
                 GameObject prefab = (GameObject)Resources.Load(prefabName);
-                GameObject go = Instantiate(prefab);
+                Instantiate(prefab);
             }
         }
     }

@@ -144,12 +144,10 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
 
         foreach (Vector3 p in scrollPositions)
         {
-            Vector3 v = p;
-
-            if (Vector3.Distance(selectedInventoryPanel.localPosition, v) < distance)
+            if (Vector3.Distance(selectedInventoryPanel.localPosition, p) < distance)
             {
-                distance = Vector3.Distance(selectedInventoryPanel.localPosition, v);
-                closest = v;
+                distance = Vector3.Distance(selectedInventoryPanel.localPosition, p);
+                closest = p;
             }
         }
         return closest;
@@ -161,7 +159,6 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
     int FindPageIndex()
     {
 
-        Vector3 closest = Vector3.zero;
         float distance = Mathf.Infinity;
 
         int posIndex = -1;
@@ -169,10 +166,9 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
         for(int i = 0 , len = scrollPositions.Count; i < len; i++)
         {
             Vector3 p = scrollPositions[i];
-            Vector3 v = p;
-            if (Vector3.Distance(startDrag, v) < distance)
+            if (Vector3.Distance(startDrag, p) < distance)
             {
-                distance = Vector3.Distance(startDrag, v);
+                distance = Vector3.Distance(startDrag, p);
                 posIndex = i;
             }
         }
@@ -183,7 +179,6 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
     int FindCurrentPageIndex()
     {
 
-        Vector3 closest = Vector3.zero;
         float distance = Mathf.Infinity;
 
         int posIndex = -1;
@@ -191,10 +186,9 @@ public class ItemScroller : MonoBehaviour, IDragHandler, IEndDragHandler, IBegin
         for (int i = 0, len = scrollPositions.Count; i < len; i++)
         {
             Vector3 p = scrollPositions[i];
-            Vector3 v = p;
-            if (Vector3.Distance(selectedInventoryPanel.localPosition, v) < distance)
+            if (Vector3.Distance(selectedInventoryPanel.localPosition, p) < distance)
             {
-                distance = Vector3.Distance(selectedInventoryPanel.localPosition, v);
+                distance = Vector3.Distance(selectedInventoryPanel.localPosition, p);
                 posIndex = i;
             }
         }

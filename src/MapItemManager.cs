@@ -70,7 +70,7 @@ public class MapItemManager : MonoBehaviour {
         // One handler at a time: it is removed before it is added, on the ad's result and when
         // this object is destroyed, so no other ad's result reaches it.
         RewardADManager.Instance.OnAdResultEvent -= Instance_OnAdResultEvent;
-        RewardADManager.Instance.OnAdResultEvent += new RewardADManager.ADManagerDelegate(Instance_OnAdResultEvent);
+        RewardADManager.Instance.OnAdResultEvent += Instance_OnAdResultEvent;
         RewardADManager.Instance.ShowRewardedAd(RewardADManager.ADTYPE.RESULT_BONUS);
     }
 

@@ -252,7 +252,7 @@ public class ScrollViewManager : MonoBehaviour {
 					scroll= true;
 				} else if (currentX < itemPos[maxIndex].x){
 					selectedIndex = maxIndex;
-					scrollTarget = new Vector3 (itemPos[maxIndex].x ,0,0); ;
+					scrollTarget = new Vector3 (itemPos[maxIndex].x ,0,0);
 					scroll = true;
 				} else {
 					Vector3 st = Camera.main.ScreenToWorldPoint (startPos);

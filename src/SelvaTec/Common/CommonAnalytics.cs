@@ -316,14 +316,12 @@ namespace SelvaTec.Common
 		/// </summary>
 		public void StageClear(string stageName, string carModel, float clearTime, int coin, CommonData.LogClearResult clearResult)
 		{
-			float	aTime	= clearTime;
-
 			Analytics.CustomEvent( "Single",
 			                      new Dictionary<string, object>
 			                      {
 				{ SINGLE_STAGE_TYPE, stageName},
 				{ SINGLE_CAR, carModel},
-				{ SINGLE_STAGE_PLAY_TIME, aTime},
+				{ SINGLE_STAGE_PLAY_TIME, clearTime},
 				{ SINGLE_GOT_COIN, coin},
 				{ SINGLE_STAGE_CLEAR, clearResult.ToString()},
 			});

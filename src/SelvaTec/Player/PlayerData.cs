@@ -1198,7 +1198,7 @@ namespace SelvaTec.Player
 		/// </summary>
 		public void PerfactChecker()
 		{
-			int count = SelvaTec.Common.CommonStage.Instance.PowerCount;
+			int count = CommonStage.Instance.PowerCount;
 
 			if (count >= 50) 
 			{
@@ -1216,7 +1216,7 @@ namespace SelvaTec.Player
 		/// </summary>
 		public void StarChecker()
 		{
-			int count = SelvaTec.Common.CommonStage.Instance.StarCount;
+			int count = CommonStage.Instance.StarCount;
 
 			if (count >= 120) 
 			{
@@ -1254,7 +1254,7 @@ namespace SelvaTec.Player
 		{
 			ClearThreeStarCount++;
 
-			switch(SelvaTec.Common.CommonStage.Instance.ClearThreeStarCount)
+			switch(CommonStage.Instance.ClearThreeStarCount)
 			{
 			case 1:
 				{
@@ -1279,25 +1279,25 @@ namespace SelvaTec.Player
 		/// </summary>
 		public void ClearThreeStarCheck()
 		{
-			if (SelvaTec.Common.CommonStage.Instance.ClearPhaseAllThreeStar(1)) 
+			if (CommonStage.Instance.ClearPhaseAllThreeStar(1)) 
 			{
 				if (!AchievementCheck (CommonData.ACHIEVEMENT.ACHIEVEMENT_81)) {
 				}
 			}
 
-			if (SelvaTec.Common.CommonStage.Instance.ClearPhaseAllThreeStar(2)) 
+			if (CommonStage.Instance.ClearPhaseAllThreeStar(2)) 
 			{
 				if (!AchievementCheck (CommonData.ACHIEVEMENT.ACHIEVEMENT_96)) {
 				}
 			}
 
-			if (SelvaTec.Common.CommonStage.Instance.ClearPhaseAllThreeStar(3)) 
+			if (CommonStage.Instance.ClearPhaseAllThreeStar(3)) 
 			{
 				if (!AchievementCheck (CommonData.ACHIEVEMENT.ACHIEVEMENT_97)) {
 				}
 			}
 
-			if (SelvaTec.Common.CommonStage.Instance.ClearPhaseAllThreeStar(4)) 
+			if (CommonStage.Instance.ClearPhaseAllThreeStar(4)) 
 			{
 				AchievementCheck (CommonData.ACHIEVEMENT.ACHIEVEMENT_101);
 			}		
@@ -1463,7 +1463,7 @@ namespace SelvaTec.Player
 
 			JumpCount = 0;
 
-			SelvaTec.Common.CommonStage.Instance.InitAllSingleStage ();
+			CommonStage.Instance.InitAllSingleStage ();
 		}
 
 		public void InitCoin()

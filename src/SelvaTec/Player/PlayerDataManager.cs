@@ -94,8 +94,7 @@ namespace SelvaTec.Player
 		/// Does not save. The caller must call Save, or the payment is lost on exit.
 		/// </summary>
 		public bool PayCoin(int c){
-			bool re = playerData.PayCoin (c);
-			return re;
+			return playerData.PayCoin (c);
 		}
 
 		public bool IsPurchased(string carModel){
