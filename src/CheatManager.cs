@@ -62,8 +62,8 @@ public class CheatManager : MonoBehaviour
     public void OnDeskFullClear()
     {
         EffectSoundManager.Instance.PlayButtonNormalSound();
-        // After changing stage clear data, the star and perfect totals are recounted so the player
-        // data matches the stages.
+        // After changing stage clear data, the star and perfect milestones are checked again, so
+        // their reward cars follow the stages.
         CommonStage.Instance.AllClearDesk();
         PlayerDataManager.Instance.StarChecker();
         PlayerDataManager.Instance.PerfactChecker();

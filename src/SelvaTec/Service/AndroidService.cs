@@ -104,7 +104,7 @@ namespace SelvaTec.Service
         }
 
         /// <summary>
-        /// The loopback room has one kind of delivery, in order, so this is the reliable send.
+        /// The room has one kind of delivery, in order, so this is the reliable send.
         /// </summary>
         public override bool SendData(byte[] buff)
         {
