@@ -260,8 +260,6 @@ namespace SelvaTec.Director
             carManager.Init();
 
             carManager.LoadBump();
-
-            getDistance(mainCam.transform.position);            
         }
 
         private void CamDirector_OnLastMoveCompleteEvent()
